@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+public class BalloonEffect : MonoBehaviour
+{
+	private float offsetX;
+	private float offsetY;
+	private float speedX;
+	private float speedY;
+	private Vector3 initPosition;
+
+	private void Awake()
+	{
+		this.initPosition = base.transform.localPosition;
+		this.offsetX = 0f;
+		this.offsetY = 0f;
+		this.speedX = 0.0005f + UnityEngine.Random.value * 0.0005f;
+		this.speedY = 0.0005f + UnityEngine.Random.value * 0.0005f;
+	}
+
+	/// <summary>
+	/// Sets both the stored and the current local position; BalloonPatternManager passes layout
+	/// coordinates here.
+	/// </summary>
+	public void SetInitPosition(float x, float y, float z)
+	{
+		this.initPosition = new Vector3(x, y, z);
+		base.transform.localPosition = this.initPosition;
+	}
+
+	private void Update()
+	{
+	}
+}

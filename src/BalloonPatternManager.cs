@@ -1,0 +1,175 @@
+using System;
+using UnityEngine;
+
+public class BalloonPatternManager : MonoBehaviour
+{
+	private const int PATTERNCOUNT = 3;
+	public PlayerAiming playerAiming;
+	public SoundManager soundManager;
+	public GameObject[] balloonPrefabs;
+	public float[][] patterX;
+	public float[][] patterY;
+	public GameObject table;
+	private bool iscreatetabel;
+	/// <summary>
+	/// Prefab index per slot: four of prefab 0, two of prefab 1, three of prefab 2. Shuffling keeps
+	/// these counts.
+	/// </summary>
+	private int[] ids = new int[]
+	{
+		0,
+		0,
+		0,
+		0,
+		1,
+		1,
+		2,
+		2,
+		2
+	};
+
+	/// <summary>
+	/// Three layouts of nine slots in three rows; layout 2 is layout 1 mirrored on x.
+	/// </summary>
+	private void Awake()
+	{
+		this.patterX = new float[3][];
+		this.patterY = new float[3][];
+		for (int i = 0; i < 3; i++)
+		{
+			switch (i)
+			{
+			case 0:
+				this.patterX[i] = new float[]
+				{
+					-2.2f,
+					0f,
+					2.2f,
+					-2.2f,
+					0f,
+					2.2f,
+					-2.5f,
+					0f,
+					2.2f
+				};
+				this.patterY[i] = new float[]
+				{
+					-0.3f,
+					-0.3f,
+					-0.3f,
+					1.2f,
+					1.2f,
+					1.2f,
+					2.7f,
+					2.7f,
+					2.7f
+				};
+				break;
+			case 1:
+				this.patterX[i] = new float[]
+				{
+					-2.2f,
+					-0.9f,
+					0.35f,
+					-0.35f,
+					0.9f,
+					2.2f,
+					-2.5f,
+					-1.25f,
+					0f
+				};
+				this.patterY[i] = new float[]
+				{
+					-0.3f,
+					-0.3f,
+					-0.3f,
+					1.2f,
+					1.2f,
+					1.2f,
+					2.7f,
+					2.7f,
+					2.7f
+				};
+				break;
+			case 2:
+				this.patterX[i] = new float[]
+				{
+					2.2f,
+					0.9f,
+					-0.35f,
+					0.35f,
+					-0.9f,
+					-2.2f,
+					2.5f,
+					1.25f,
+					0f
+				};
+				this.patterY[i] = new float[]
+				{
+					-0.3f,
+					-0.3f,
+					-0.3f,
+					1.2f,
+					1.2f,
+					1.2f,
+					2.7f,
+					2.7f,
+					2.7f
+				};
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Builds the table only on the first call, then replaces every balloon with a random layout.
+	/// Returns the balloon count, which is 9 for every layout.
+	/// </summary>
+	public int InitPattern()
+	{
+		if (!this.iscreatetabel)
+		{
+			GameObject gameObject = UnityEngine.Object.Instantiate(this.table) as GameObject;
+			gameObject.transform.parent = base.transform.parent;
+			gameObject.transform.localPosition = new Vector3(0f, 0f, -10f);
+			gameObject.transform.localEulerAngles = Vector3.zero;
+			gameObject.transform.localScale = Vector3.one;
+			this.iscreatetabel = true;
+		}
+		// Destroy takes effect at the end of the frame, so the old balloons still count as
+		// children until then.
+		for (int i = base.transform.childCount - 1; i >= 0; i--)
+		{
+			UnityEngine.Object.Destroy(base.transform.GetChild(i).gameObject);
+		}
+		int num = UnityEngine.Random.Range(0, 3);
+		this.ShuffleIds();
+		// ids has nine entries, so a layout with more slots would run past it.
+		for (int j = 0; j < this.patterX[num].Length; j++)
+		{
+			int num2 = this.ids[j];
+			GameObject gameObject2 = UnityEngine.Object.Instantiate(this.balloonPrefabs[num2]) as GameObject;
+			gameObject2.transform.parent = base.transform;
+			gameObject2.transform.localPosition = new Vector3(0f, 0f, -10f);
+			gameObject2.transform.localScale = Vector3.one * 4f;
+			// y is raised by 0.22, e.g. the bottom row at -0.3 ends at -0.08.
+			gameObject2.GetComponent<BalloonEffect>().SetInitPosition(this.patterX[num][j], this.patterY[num][j] + 0.22f, -10f);
+			gameObject2.GetComponentInChildren<DestroyByContract>().Init(this.playerAiming, this.soundManager);
+		}
+		return this.patterX[num].Length;
+	}
+
+	/// <summary>
+	/// Swaps each slot with a random one; the number of balloons per prefab never changes.
+	/// </summary>
+	private void ShuffleIds()
+	{
+		for (int i = 0; i < 9; i++)
+		{
+			int num = UnityEngine.Random.Range(0, 9);
+			int num2 = this.ids[num];
+			this.ids[num] = this.ids[i];
+			this.ids[i] = num2;
+		}
+	}
+}

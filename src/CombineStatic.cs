@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CombineStatic : MonoBehaviour {
+
+	void Awake(){
+		
+        StaticBatchingUtility.Combine(this.gameObject);
+
+    }
+}

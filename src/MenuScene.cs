@@ -1,0 +1,415 @@
+using System;
+using UnityEngine;
+
+public class MenuScene : MonoBehaviour, OnButtonClickListener
+{
+	private const int BUTTON_PLAY = 0;
+
+	private const int BUTTON_VS = 1;
+
+	private const int BUTTON_MOREGAMES = 2;
+
+	private const int BUTTON_VS_ONLINE = 3;
+
+	private const int BUTTON_RATE = 5;
+
+	private const int BUTTON_HELP = 6;
+
+	private const int BUTTON_MUSIC = 7;
+
+	private const int BUTTON_SOUND = 8;
+
+	private const int BUTTON_DAILYBONUS = 9;
+
+	private const int BUTTON_ONSALE = 10;
+
+	private const int BUTTON_SHOP = 11;
+
+	private const int BUTTON_DIALOG_CANCEL = 12;
+
+	public const int PANEL_DAILY_BONUS = 0;
+
+	public const int PANEL_ONSALE = 1;
+
+	public const int PANEL_PURCHASE = 2;
+
+	public const int DIALOG_WARNING = 3;
+
+	public GameObject buttonPlay;
+
+	public GameObject buttonVS;
+
+	public GameObject buttonMoreGames;
+
+	public GameObject buttonHelp;
+
+	public GameObject buttonMusic;
+
+	public GameObject buttonSound;
+
+	public GameObject buttonDailyBonus;
+
+	public GameObject buttonOnSale;
+
+	public GameObject buttonShop;
+
+	public UILabel textOnSaleTime;
+
+	public GameObject panelDailyBonus;
+
+	public GameObject panelExit;
+
+	public GameObject panelPurchase;
+
+	public GameObject dialogWarning;
+
+	public GameObject snowEffect;
+
+	public UITexture nguiWidthTexture;
+
+	public OnSaleManager onSaleManager;
+
+	private static bool isShowingDailyBonus;
+
+	public ArrowTypeChanger arrowTypeChanger;
+
+	public SoundManager soundManager;
+
+	private UILabel warnText;
+
+	private UILabel warnTextTips;
+
+	private int warnType;
+
+	public bool is_showing_connecting;
+
+	private void Awake()
+	{
+		GlobalDefine.init();
+		GameVar.init();
+		GameHelper.init();
+		LevelLoader.LoadLevels();
+		UILabel component = panelDailyBonus.transform.Find("money/label").GetComponent<UILabel>();
+		component.text = PlayerPrefs.GetInt("UserCoins", 0).ToString();
+		warnText = dialogWarning.transform.Find("panel/bar/TextScore").GetComponent<UILabel>();
+		warnTextTips = dialogWarning.transform.Find("panel/bar/Label").GetComponent<UILabel>();
+		GameHelper.InitButtonClickListener(buttonPlay, 0, this);
+		GameHelper.InitButtonClickListener(buttonVS, 1, this);
+		GameHelper.InitButtonClickListener(buttonHelp, 6, this);
+		GameHelper.InitButtonClickListener(buttonSound, 8, this);
+		GameHelper.InitButtonClickListener(buttonMusic, 7, this);
+		GameHelper.InitButtonClickListener(buttonDailyBonus, 9, this);
+		GameHelper.InitButtonClickListener(buttonOnSale, 10, this);
+		GameHelper.InitButtonClickListener(buttonShop, 11, this);
+		GameHelper.InitButtonClickListener(dialogWarning.transform.Find("panel/BtClose"), 12, this);
+		GameHelper.InitButtonClickListener(dialogWarning.transform.Find("panel/BtOK"), 12, this);
+		SetMusicButtonStatus(GameVar.GetSoundOn());
+		SetSoundButtonStatus(GameVar.GetMusicOn());
+		GameHelper.EnterMainSceneCount++;
+		GameHelper.getInstance().SetMenuScene(this);
+		RiseSdk.Instance.Init();
+		HomeKey.handAd = true;
+		SceneManager.Instance().FirstSceneSet();
+	}
+
+	public void ClickSaleTweo()
+	{
+		GameHelper.menuButtonClickId = 0;
+		GameVar.levelBig = -1;
+		GameVar.levelSmall = -1;
+		Application.LoadLevel(2);
+	}
+
+	/// <summary>
+	/// Clicks are ignored until the feature view has shown and while the daily bonus or exit panel
+	/// is open.
+	/// </summary>
+	public void OnButtonClick(int buttonId)
+	{
+		if (GameHelper.isFeatureViewShowed && !panelDailyBonus.active && !panelExit.active)
+		{
+			// The NGUI size is read once, on the first accepted click.
+			if (!GameHelper.isNGUIWidthGet)
+			{
+				GameHelper.setNguiWidth(nguiWidthTexture.width, nguiWidthTexture.height);
+			}
+			if ((bool)soundManager)
+			{
+				soundManager.PlaySound(SoundIds.SOUND_BUTTON);
+			}
+			switch (buttonId)
+			{
+			case 0:
+				GameHelper.menuButtonClickId = 0;
+				GameVar.levelBig = -1;
+				GameVar.levelSmall = -1;
+				Application.LoadLevel(2);
+				break;
+			case 1:
+			// Versus entry clears the previous opponent, map list and match response so scene 2
+			// starts a fresh match.
+			case 3:
+				ItemManager.Instance().ReleaseOpponentData();
+				ItemManager.Instance().SetMapList(null);
+				GameVar.contestType = 1;
+				GameVar.SetMatchResponse(null);
+				GameHelper.menuButtonClickId = 7;
+				Application.LoadLevel(2);
+				break;
+			case 2:
+				break;
+			case 5:
+				break;
+			// Help goes through scene 0 with NEXTSCENE 3 and forces the tutorial on level 0-0.
+			case 6:
+				Platform.FlurryLogEvent(51);
+				Platform.HideFeatureView();
+				GameVar.gameMode = GameMode.Single;
+				GameVar.levelBig = 0;
+				GameVar.levelSmall = 0;
+				GameHelper.isTutorialShowed = false;
+				GameHelper.isTutorialFromHelpButton = true;
+				GameHelper.NEXTSCENE = 3;
+				Application.LoadLevel(0);
+				break;
+			case 7:
+				bool soundOn = !GameVar.GetSoundOn();
+				GameVar.SetSoundOn(soundOn);
+				SetMusicButtonStatus(soundOn);
+				break;
+			case 8:
+				bool musicOn = !GameVar.GetMusicOn();
+				GameVar.SetMusicOn(musicOn);
+				SetSoundButtonStatus(musicOn);
+				MusicManager.GetInstance().SetMusicOn(musicOn);
+				break;
+			case 9:
+				ShowPanel(0, true);
+				break;
+			case 10:
+				ShowPanel(1, true);
+				break;
+			// The shop also routes through scene 0, with NEXTSCENE 2.
+			case 11:
+				GameHelper.shopFrom = 1;
+				GameHelper.menuButtonClickId = 2;
+				GameHelper.shopButtonId = 0;
+				GameHelper.NEXTSCENE = 2;
+				Application.LoadLevel(0);
+				RiseSdk.Instance.ShowAd("custom");
+				HomeKey.handAd = true;
+				break;
+			case 12:
+				ShowPanel(3, false);
+				break;
+			}
+		}
+	}
+
+	void OnEnable()
+	{
+		MusicManager.GetInstance().SetMusicOn(GameVar.GetMusicOn());
+		// The sale button stays hidden once the offer was bought, its time ran out, or its bow is
+		// already owned.
+		if (GameVar.GetOnSaleBuyCount() >= 1 || GameVar.GetTimeOnSaleLeft() < 0 || GameVar.GetBowsBuyStatus(GameVar.GetOnSaleBowIndex()))
+		{
+			ShowButtonOnSale(false);
+		}
+		else
+		{
+			ShowButtonOnSale(true);
+		}
+	}
+
+	private void SetMusicButtonStatus(bool musicOn)
+	{
+		if (musicOn)
+		{
+			buttonMusic.transform.FindChild("Sprite").GetComponent<UISprite>().spriteName = "yinyue1";
+		}
+		else
+		{
+			buttonMusic.transform.FindChild("Sprite").GetComponent<UISprite>().spriteName = "yinyue2";
+		}
+	}
+
+	private void SetSoundButtonStatus(bool soundOn)
+	{
+		if (soundOn)
+		{
+			buttonSound.transform.FindChild("Sprite").GetComponent<UISprite>().spriteName = "shengyin1";
+		}
+		else
+		{
+			buttonSound.transform.FindChild("Sprite").GetComponent<UISprite>().spriteName = "shengyin2";
+		}
+	}
+
+	public void ShowButtonOnSale(bool visible)
+	{
+		buttonOnSale.SetActiveRecursively(visible);
+	}
+
+	private void ShowDailyBonus()
+	{
+		ShowPanel(0, true);
+	}
+
+	public void ShowDialog(int dialog_id)
+	{
+		if (dialog_id == 1)
+		{
+			warnType = 101;
+			ShowPanel(3, true);
+		}
+	}
+
+	public void ShowPanel(int panelId, bool visible)
+	{
+		switch (panelId)
+		{
+		case 0:
+			if (!visible)
+			{
+				GameHelper.DismissDialog(panelDailyBonus);
+				break;
+			}
+			// Once the bonus has shown, reopening uses the stored bonus count. The first showing
+			// needs DailyBonusDaysCurrent of at least 0 and closes the exit dialog.
+			if (GameHelper.isDailyBonusShow)
+			{
+				GameHelper.isDailyBonusShow = true;
+				int bonusCount = GameVar.GetBonusCount();
+				panelDailyBonus.SetActiveRecursively(true);
+				panelDailyBonus.GetComponent<DailyBonusManager>().Init(bonusCount);
+			}
+			else
+			{
+				GameHelper.isDailyBonusShow = true;
+				int num = panelDailyBonus.GetComponent<DailyBonusManager>().DailyBonusDaysCurrent();
+				if (num >= 0)
+				{
+					panelDailyBonus.SetActiveRecursively(true);
+					panelDailyBonus.GetComponent<DailyBonusManager>().Init(num);
+					if (panelExit.active)
+					{
+						panelExit.GetComponent<DialogExitController>().Hide();
+					}
+				}
+			}
+			break;
+		case 1:
+			onSaleManager.Show(visible);
+			break;
+		case 2:
+			if (!visible)
+			{
+				GameHelper.DismissDialog(panelPurchase);
+				break;
+			}
+			panelPurchase.SetActiveRecursively(true);
+			break;
+		case 3:
+			if (!visible)
+			{
+				GameHelper.DismissDialog(dialogWarning);
+				return;
+			}
+			// Only types 101 and 103 set text. Any other type keeps the previous labels.
+			switch (warnType)
+			{
+			case 101:
+				warnText.text = "connecting to the server, please wait...";
+				warnTextTips.text = string.Empty;
+				break;
+			case 103:
+				warnText.text = "No network access, please check it.";
+				warnTextTips.text = string.Empty;
+				break;
+			}
+			dialogWarning.SetActiveRecursively(true);
+			break;
+		}
+	}
+
+	private void Update()
+	{
+		// While not connecting, an open warning is closed and the online versus flow (id 3) runs.
+		// The no-network warning (103) stays until dismissed.
+		if (!is_showing_connecting && dialogWarning.active && warnType != 103)
+		{
+			ShowPanel(3, false);
+			OnButtonClick(3);
+		}
+		if (buttonOnSale.active)
+		{
+			long timeOnSaleLeft = GameVar.GetTimeOnSaleLeft();
+			if (timeOnSaleLeft < 0)
+			{
+				ShowButtonOnSale(false);
+			}
+			else
+			{
+				textOnSaleTime.text = Utils.FormatTimeLong(timeOnSaleLeft);
+			}
+		}
+		if (!GameHelper.isFeatureViewShowed && Platform.GetTimeLeft() <= 0)
+		{
+			GameHelper.isFeatureViewShowed = true;
+			Platform.HideFakeLoading();
+			Platform.ShowFeatureView();
+			Platform.ShowFullScreenSmall();
+		}
+		// isShowingDailyBonus is static, so this schedules at most once per process across menu
+		// reloads. On a first open it waits for the second menu entry.
+		if (!GameHelper.isDailyBonusShow && !isShowingDailyBonus)
+		{
+			if (GameVar.isFirstOpen)
+			{
+				if (GameHelper.EnterMainSceneCount > 1)
+				{
+					isShowingDailyBonus = true;
+					// Invoke resolves the method by name, so renaming ShowDailyBonus breaks this
+					// silently.
+					Invoke("ShowDailyBonus", 1f);
+				}
+			}
+			else
+			{
+				isShowingDailyBonus = true;
+				Invoke("ShowDailyBonus", 1f);
+			}
+		}
+		if (!Input.GetKeyUp(KeyCode.Escape) && !Input.GetKeyUp(KeyCode.Backspace))
+		{
+			return;
+		}
+		// Back closes the topmost layer in this order: purchase, sale, daily bonus, warning, exit
+		// dialog. Only with nothing open does it hand exit to the SDK.
+		if (panelPurchase.gameObject.active)
+		{
+			ShowPanel(2, false);
+		}
+		else if (onSaleManager.gameObject.active)
+		{
+			ShowPanel(1, false);
+		}
+		else if (panelDailyBonus.active)
+		{
+			ShowPanel(0, false);
+		}
+		else if (dialogWarning.active)
+		{
+			ShowPanel(3, false);
+		}
+		else if (panelExit.active)
+		{
+			panelExit.GetComponent<DialogExitController>().Hide();
+		}
+		else
+		{
+			RiseSdk.Instance.OnExit();
+			HomeKey.handAd = true;
+		}
+	}
+}

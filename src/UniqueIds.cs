@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UniqueIds : MonoBehaviour
+{
+    public int id = -1;
+}

@@ -15,7 +15,7 @@ public class ArrowTypeChanger : MonoBehaviour
 	/// position, scale and active state. In game the index comes from DialogReady.Try_ArrowId and
 	/// the argument is ignored.
 	/// </summary>
-	public GameObject ChangeArrow(int arrowIndex, bool clearAssets)
+	public GameObject ChangeArrow(int arrowIndex, bool clearAssets = false)
 	{
 		if (DialogReady.useingame)
 		{

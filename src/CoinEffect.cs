@@ -31,7 +31,7 @@ public class CoinEffect : MonoBehaviour {
 	}
 	
 	public void Init (bool isDismissSelf, int moneyTotal, float time, bool isAdding,
-				Transform transformUpper, Transform transformLower, bool isShowUpper, bool isShowLower) {
+				Transform transformUpper, Transform transformLower, bool isShowUpper = true, bool isShowLower = true) {
 
 		this.moneyCountTotal = moneyTotal;
 		this.timeCoinLast = time;

@@ -94,6 +94,8 @@ public class Var
 
     public const int ACHIEVEMENT_TYPE_RING10 = 8;
 
+    public const int PLAYER_TYPE_ME = 0;
+
     public const int ACHIEVEMENT_TYPE_RING11 = 9;
 
     public const int ACHIEVEMENT_TYPE_RING8 = 6;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Google.ProtocolBuffers;
 public class VersionManage : MonoBehaviour {
 	
 	public string[] SceneName;

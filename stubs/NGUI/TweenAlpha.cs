@@ -1,0 +1,14 @@
+// Stand-in for NGUI's TweenAlpha: tweens the alpha of the UIRect (widget) on the same object.
+using UnityEngine;
+
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		UIRect rect = GetComponent<UIRect>();
+		if (rect != null) rect.alpha = from + (to - from) * factor;
+	}
+}

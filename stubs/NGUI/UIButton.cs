@@ -1,0 +1,49 @@
+// Stand-in for NGUI's UIButton: enabled flag and a sprite per state, shown on the UISprite of the
+// same object (the normal sprite is the sprite's name at first use).
+public class UIButton : UIButtonColor
+{
+	public string hoverSprite;
+	public string pressedSprite;
+	public string disabledSprite;
+
+	string mNormalSprite;
+	bool mIsEnabled = true;
+
+	public bool isEnabled
+	{
+		get { return enabled && mIsEnabled; }
+		set { mIsEnabled = value; SetState(value ? State.Normal : State.Disabled); }
+	}
+
+	public string normalSprite
+	{
+		get
+		{
+			if (mNormalSprite == null)
+			{
+				UISprite sp = GetComponent<UISprite>();
+				if (sp != null) mNormalSprite = sp.spriteName;
+			}
+			return mNormalSprite;
+		}
+		set
+		{
+			mNormalSprite = value;
+			if (mState == State.Normal) SetSprite(value);
+		}
+	}
+
+	protected override void SetState(State state)
+	{
+		string normal = normalSprite;
+		base.SetState(state);
+		string sp = state == State.Hover ? hoverSprite : state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
+		SetSprite(string.IsNullOrEmpty(sp) ? normal : sp);
+	}
+
+	void SetSprite(string sp)
+	{
+		UISprite sprite = GetComponent<UISprite>();
+		if (sprite != null && !string.IsNullOrEmpty(sp)) sprite.spriteName = sp;
+	}
+}

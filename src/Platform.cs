@@ -37,6 +37,8 @@ public class Platform : MonoBehaviour
 	public static AndroidJavaObject currentActivity = null;
 
 	public static void init() {
+		jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
 	}
 
   public void CreateBilling()

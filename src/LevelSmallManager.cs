@@ -168,6 +168,7 @@ public class LevelSmallManager : MonoBehaviour, OnItemClickerListener
 
     public void OnItemClick(int scrollViewId, int itemId)
     {
-        levelScene.SelectLevelSmall(itemId);
+        dialogReady.gameObject.SetActive(true);
+        dialogReady.init(itemId);
     }
 }

@@ -45,6 +45,7 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
 		GameHelper.InitButtonClickListener(buttonRight.gameObject, 1, this);
 		GameHelper.InitButtonClickListener(buttonPlay.gameObject, 2, this);
 		GameHelper.InitButtonClickListener(buttonAchievements, 4, this);
+		matchingScene = stageMatching.GetComponent<MatchingScene>();
 		
 		for (int i = 0; i < 5; i++)
 		{
@@ -228,6 +229,8 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
 	{
 		gameObject.SetActive(true);
 		stageCurrent = stage;
+		stageSelect.SetActive(stage == STAGE_SELECT);
+		stageMatching.SetActive(stage == STAGE_MATCHING);
 		if (stageCurrent == STAGE_SELECT)
 		{
 			levelScene.EnableTopButtons(true, true);
@@ -249,7 +252,6 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
 		else
 		{
 			levelScene.EnableTopButtons(true, false);
-			stageSelect.SetActive(false);
 			timeCounting = 0;
 		}
 	}

@@ -1,0 +1,5 @@
+public enum Festivals
+{
+    None,
+    Christmas
+}

@@ -1,0 +1,9 @@
+public enum GameMode
+{
+    Single,
+    Vs,
+    VsNpc,
+    VsOnline,
+    Reward,
+    Gift
+}

@@ -1,0 +1,4 @@
+public interface OnButtonClickListener
+{
+    void OnButtonClick(int buttonId);
+}

@@ -1,0 +1,4 @@
+public interface OnItemClickerListener
+{
+    void OnItemClick(int scrollViewId, int itemId);
+}

@@ -1,0 +1,5 @@
+public enum Panels
+{
+    PANEL_GAME_BEGIN,
+    PANEL_VS_ONLINE_REMATCH
+}

@@ -1,0 +1,6 @@
+public interface TcpCallBack
+{
+    void onMessageReceived(int api, byte[] msg);
+
+    void onConnectionLost();
+}

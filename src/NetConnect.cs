@@ -30,22 +30,25 @@ public class NetConnect : TcpCallBack
 	{
 	}
 
-	/// <summary>
-	/// Both call overloads only log. Nothing is queued and the listener is never invoked.
-	/// </summary>
 	public void call(bool handle_time_out, long transaction_id, int api, byte[] request, SocketCallBack call_back_listener)
 	{
-		Debug.Log("add request to queue:  " + api + "  " + transaction_id);
+		call(handle_time_out, false, transaction_id, api, request, call_back_listener, RequestMessage.TIME_OUT_DEFAULT);
 	}
 
 	public void call(bool handle_time_out, bool quiet, long transaction_id, int api, byte[] request, SocketCallBack call_back_listener, int time_out)
 	{
-		Debug.Log("add request to queue:  " + api);
+		Debug.Log("add request to queue:  " + api + "  " + transaction_id);
+		RequestMessage msg = new RequestMessage();
+		msg.api = api;
+		msg.transaction_id = transaction_id;
+		msg.request = request;
+		msg.handle_time_out = handle_time_out;
+		msg.quiet = quiet;
+		msg.call_back_listener = call_back_listener;
+		msg.time_time_out = time_out;
+		send(msg);
 	}
 
-	/// <summary>
-	/// Always reports the network as available.
-	/// </summary>
 	public bool checkNetwork()
 	{
 		return true;
@@ -53,18 +56,41 @@ public class NetConnect : TcpCallBack
 
 	public void Close_Connection(bool quiet)
 	{
+		connect_status = false;
+		if (sending_x != null)
+			sending_x.quit();
+		sending_x = null;
+		sending_thread = null;
+		if (client != null)
+			client.Close();
+		if (!quiet && NetManager.Instance() != null)
+			NetManager.Instance().Connect(false);
 	}
 
-	/// <summary>
-	/// Always reports failure, and connect_status is never set, so GetStatus stays false.
-	/// </summary>
 	public bool Connect()
 	{
-		return false;
+		client = TcpClient.getInstance();
+		client.SetCallBack(this);
+		connect_status = client.Connect();
+		if (connect_status)
+		{
+			sending_x = new TcpThreadSending(this);
+			sending_thread = new Thread(sending_x.run);
+			sending_thread.IsBackground = true;
+			sending_thread.Start();
+			if (NetManager.Instance() != null)
+				NetManager.Instance().PushEvent(1);
+		}
+		return connect_status;
 	}
 
 	public static void Dispose()
 	{
+		if (_instance != null)
+		{
+			TcpClient.getInstance().Dispose();
+			_instance.Close_Connection(true);
+		}
 	}
 
 	public void DisposeX()
@@ -95,9 +121,6 @@ public class NetConnect : TcpCallBack
 		return _instance;
 	}
 
-	/// <summary>
-	/// Nothing in this class fills response_queue.
-	/// </summary>
 	public ResponseMessage On_Message()
 	{
 		return response_queue.Dequeue();
@@ -110,10 +133,22 @@ public class NetConnect : TcpCallBack
 
 	public void onMessageReceived(int api, byte[] msg)
 	{
+		if (api == call_filter)
+		{
+			call_filter = -1;
+			setResponseMessage(new ResponseMessage(api, msg));
+		}
+		else
+		{
+			response_queue.Enqueue(new ResponseMessage(api, msg));
+		}
 	}
 
 	public void send(RequestMessage request)
 	{
+		request_queue.Enqueue(request);
+		if (sending_x != null)
+			sending_x.notifyMessage();
 	}
 
 	public void setCallBackListener(TcpCallBack call_back_listener)

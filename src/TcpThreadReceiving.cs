@@ -38,7 +38,8 @@ public class TcpThreadReceiving
 				
 		        while (length_received_now < 4)
         		{
-					num_receive = socket.Receive(data_len, length_received_now, 4-length_received_now, SocketFlags.None);
+					if ((num_receive = socket.Receive(data_len, length_received_now, 4-length_received_now, SocketFlags.None)) == 0)
+						throw new SocketException();
 					if(!is_running)
 						break;
 					else
@@ -61,7 +62,8 @@ public class TcpThreadReceiving
 				
 		        while (length_received_now < 4)
         		{
-					num_receive = socket.Receive(data_len, length_received_now, 4-length_received_now, SocketFlags.None);
+					if ((num_receive = socket.Receive(data_len, length_received_now, 4-length_received_now, SocketFlags.None)) == 0)
+						throw new SocketException();
 					if(!is_running)
 						break;
 					else
@@ -86,7 +88,8 @@ public class TcpThreadReceiving
 					
 					while (length_received_now < length)
 					{
-						num_receive = socket.Receive(data, length_received_now, length-length_received_now, SocketFlags.None);
+						if ((num_receive = socket.Receive(data, length_received_now, length-length_received_now, SocketFlags.None)) == 0)
+							throw new SocketException();
 						if(!is_running)
 							break;
 						else

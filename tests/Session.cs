@@ -1,0 +1,100 @@
+// Test helper: starts the game through the host's scene builders with the PlayerPrefs in a fresh
+// temporary file, runs the host's typed commands and reads the screen objects back.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Session
+{
+	/// <summary>Starts scene 0 as the host does, after `prefs` has set saved values, and lets the menu load.</summary>
+	public static void Start(Action prefs = null)
+	{
+		Environment.SetEnvironmentVariable("GAME_PREFS_PATH", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"));
+		EngineHost.Reset();
+		if (prefs != null)
+		{
+			prefs();
+		}
+		GameHelper.NEXTSCENE = 1;
+		HostProgram.Setup();
+		Run("wait 0.5");
+	}
+
+	/// <summary>Runs host commands one after another and returns what they printed.</summary>
+	public static string Run(params string[] commands)
+	{
+		string output = string.Empty;
+		foreach (string command in commands)
+		{
+			output += HostProgram.Run(command);
+		}
+		return output;
+	}
+
+	/// <summary>An object by path from a root, inactive ones too.</summary>
+	public static GameObject Find(string path)
+	{
+		int slash = path.IndexOf('/');
+		string rootName = slash < 0 ? path : path.Substring(0, slash);
+		foreach (GameObject root in EngineHost.Roots())
+		{
+			Transform t = root.name != rootName ? null : slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
+			if (t != null)
+			{
+				return t.gameObject;
+			}
+		}
+		Assert.True(false, "not found: " + path);
+		return null;
+	}
+
+	public static string Text(string path)
+	{
+		return Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>Waits (in game frames) until the condition holds; false when it never did.</summary>
+	public static bool WaitFor(Func<bool> condition, float seconds = 10f)
+	{
+		for (float t = 0; t < seconds; t += 0.1f)
+		{
+			if (condition())
+			{
+				return true;
+			}
+			Run("wait 0.1");
+			Thread.Sleep(20);
+		}
+		return condition();
+	}
+}
+
+/// <summary>The stand-in game server, started from its build output beside the tests.</summary>
+public sealed class Server : IDisposable
+{
+	private readonly Process process;
+
+	public Server(string arguments = "")
+	{
+		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameServer.exe");
+		process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+		process.OutputDataReceived += (s, e) => { };
+		process.BeginOutputReadLine();
+		Thread.Sleep(1500);
+	}
+
+	public void Dispose()
+	{
+		if (!process.HasExited)
+		{
+			process.Kill();
+		}
+		process.WaitForExit();
+		Thread.Sleep(200);
+	}
+}

@@ -13,8 +13,15 @@ public static class Scene2Builder
 
 		GameObject[] arrows = Models("arrow", 10, false);
 
-		// The level scene and its panels; LevelScene.OnEnable picks the first panel.
+		// The online panel is awake from the load on (its wheel must be awake before matching starts);
+		// LevelScene.OnEnable then picks the first panel and hides the others.
+		VsOnlineStageManager vs = BuildVsOnline();
+
+		// The level scene and its panels.
 		LevelScene ls = Add<LevelScene>("levelScene", null);
+		ls.panelVSOnlineSelect = vs;
+		vs.levelScene = ls;
+		vs.stageMatching.GetComponent<MatchingScene>().levelScene = ls;
 		GameObject root = ls.gameObject;
 		ls.soundManager = sound;
 		ls.buttonBack = Button("buttonBack", root);
@@ -92,7 +99,6 @@ public static class Scene2Builder
 		Off(pp);
 
 		BuildShop(ls, sound, arrows, video.gameObject);
-		BuildVsOnline(ls);
 	}
 
 	static void BuildShop(LevelScene ls, SoundManager sound, GameObject[] arrows, GameObject video)
@@ -155,12 +161,10 @@ public static class Scene2Builder
 		Off(shop);
 	}
 
-	static void BuildVsOnline(LevelScene ls)
+	static VsOnlineStageManager BuildVsOnline()
 	{
 		VsOnlineStageManager vs = Add<VsOnlineStageManager>("vsOnline", null);
 		GameObject v = vs.gameObject;
-		ls.panelVSOnlineSelect = vs;
-		vs.levelScene = ls;
 		vs.stageSelect = Obj("select", v);
 		vs.stages = new UIWidget[5];
 		vs.sprites = new UISprite[5];
@@ -194,7 +198,6 @@ public static class Scene2Builder
 		MatchingScene ms = Add<MatchingScene>("matching", v);
 		GameObject mg = ms.gameObject;
 		vs.stageMatching = mg;
-		ms.levelScene = ls;
 		ms.vsOnlineScene = vs;
 		ms.oppoWheel = Add<Wheel>("wheel", mg);
 		ms.oppoWheel.gameObject.AddComponent<UISprite>();
@@ -218,7 +221,6 @@ public static class Scene2Builder
 		ce.coinPrefab = EngineHost.MakePrefab(coin);
 		ms.spriteCountingDown = Add<UISprite>("countDown", mg);
 		ms.textCountingDown = Add<UILabel>("text", ms.spriteCountingDown.gameObject);
-		Off(mg);
 
 		// Profile dialog with its achievement item prefab.
 		GameObject pg = Dialog("profile", v);
@@ -257,7 +259,7 @@ public static class Scene2Builder
 		Add<UILabel>("money", Button("Sprite", ai).gameObject);
 		da.itemPrefab = EngineHost.MakePrefab(ai);
 		Off(ag);
-		Off(v);
+		return vs;
 	}
 
 	// The world item LevelBigManager fills: Content/levelName/Label, Content/levelImage, Content/lock.

@@ -7,8 +7,9 @@ using UnityEngine;
 public static class Scene3Builder
 {
 	private const float RING = 0.061f;
-	// Where CameraMove puts the main camera (scene index 0), and its resting angles.
-	private static readonly Vector3 cameraPos = new Vector3(0.6f, 2f, -4.52f);
+	// Where CameraMove rests the main camera (outside the first background scene, whose camera
+	// stands higher and further back); the sight is placed for this position.
+	private static readonly Vector3 cameraPos = new Vector3(0.6f, 1.6f, -2.52f);
 
 	public static void Build()
 	{

@@ -146,11 +146,10 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 				Application.LoadLevel(2);
 				break;
 			case 1:
-			// Versus entry clears the previous opponent, map list and match response so scene 2
-			// starts a fresh match.
+			// Versus entry clears the previous opponent and match response so scene 2 starts a
+			// fresh match; the map list from login stays for the stage select.
 			case 3:
 				ItemManager.Instance().ReleaseOpponentData();
-				ItemManager.Instance().SetMapList(null);
 				GameVar.contestType = 1;
 				GameVar.SetMatchResponse(null);
 				GameHelper.menuButtonClickId = 7;

@@ -953,7 +953,6 @@ public class PlayerAiming : MonoBehaviour {
             {
                 Vector3 _screenPos = UICamera.mainCamera.WorldToScreenPoint(focusObj.transform.position);
                 Ray ray = Camera.main.ScreenPointToRay(_screenPos);
-                Debug.Log("DBG cam=" + Camera.main.transform.position.x + "," + Camera.main.transform.position.y + "," + Camera.main.transform.position.z + " eul=" + Camera.main.transform.eulerAngles.x + "," + Camera.main.transform.eulerAngles.y + " scr=" + _screenPos.x + "," + _screenPos.y + " dir=" + ray.direction.x + "," + ray.direction.y + "," + ray.direction.z + " tgt=" + targetTransform.position.z);
                 RaycastHit hit;
                 int shootDistance = 100;
                 if (Physics.Raycast(ray, out hit, shootDistance))
@@ -979,6 +978,7 @@ public class PlayerAiming : MonoBehaviour {
                 if (GameVar.gameMode != GameMode.Reward && GameVar.gameMode != GameMode.Gift && hasEquipNavigator && !isDistanceNotEnough)
                 {
                     targetAimPosition = targetTransform.position;
+                    score = 10;
                     targetAimAdjustPosition.Set(targetAimPosition.x, targetAimPosition.y, targetAimPosition.z);
                 }
                 else

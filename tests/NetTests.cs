@@ -1,0 +1,264 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class NetTests
+{
+	// All the game prints, from its network threads too (they write between the host's commands).
+	static StringWriter log;
+	static TextWriter sync;
+
+	/// <summary>A fresh app start (the last session quit, no logged-in player) that waits for login and rank.</summary>
+	static void Begin(Action prefs = null)
+	{
+		NetManager.Dispose();
+		typeof(ItemManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		log = new StringWriter();
+		sync = TextWriter.Synchronized(log);
+		Console.SetOut(sync);
+		Session.Start(prefs);
+		Assert.True(Until(() => Seen("thread received api: 118")), "no login");
+	}
+
+	static void End()
+	{
+		Run("quit");
+		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+	}
+
+	static string Run(params string[] commands)
+	{
+		string s = Session.Run(commands); File.AppendAllText("/tmp/nt/runs.txt", string.Join(",", commands) + " => " + s + "\n");
+		sync.Write(s);
+		return s;
+	}
+
+	static bool Seen(string text)
+	{
+		lock (sync) { File.WriteAllText("/tmp/nt/log.txt", log.ToString()); return log.ToString().Contains(text); }
+	}
+
+	static int Count(string text)
+	{
+		lock (sync) return log.ToString().Split(new[] { text }, StringSplitOptions.None).Length - 1;
+	}
+
+	static bool Until(Func<bool> condition, float seconds = 20f)
+	{
+		for (float t = 0; t < seconds && !condition(); t += 0.1f)
+		{
+			Run("wait 0.1");
+			Thread.Sleep(20);
+		}
+		return condition();
+	}
+
+	// zenradex is compiled into both Game and GameServer (both referenced), so Game's messages are taken by name.
+	static dynamic Builder(string type)
+	{
+		return typeof(NetManager).Assembly.GetType("zenradex." + type).GetMethod("CreateBuilder").Invoke(null, null);
+	}
+
+	static dynamic Parse(string type, byte[] data)
+	{
+		return typeof(NetManager).Assembly.GetType("zenradex." + type).GetMethod("ParseFrom", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).Invoke(null, new object[] { data });
+	}
+
+	static byte[] Be(long v, int n)
+	{
+		byte[] b = new byte[n];
+		for (int i = n - 1; i >= 0; i--, v >>= 8) b[i] = (byte)v;
+		return b;
+	}
+
+	static byte[] LoginFrame(string id)
+	{
+		byte[] body = Builder("CCLoginRequest").SetUserId(id).Build().ToByteArray();
+		return Be(12 + body.Length, 4).Concat(Be(1, 4)).Concat(Be(1, 8)).Concat(body).ToArray();
+	}
+
+	[Fact]
+	public void J16_LoginWithTheSavedIdBringsPlayerMapsSaleAndTheHeartbeatEvery30s()
+	{
+		using (new Server())
+		{
+			Begin(() => PlayerPrefs.SetString("UUID", "saved-id"));
+			ItemManager im = ItemManager.Instance();
+			Assert.Equal("saved-id", im.GetUniqueId());
+			Assert.StartsWith("Archer", im.GetName(0));
+			Assert.Equal(2000, im.GetMap(5).EntryFee);
+			Assert.InRange(GameVar.GetOnSaleBowIndex(), 1, 5);
+			Assert.InRange(GameVar.GetTimeOnSaleLeft(), 1, 86400);
+			Assert.Contains("queue:  23 ", Run("wait 31"));
+			Assert.True(Until(() => Seen("thread received api: 123")));
+			Assert.Equal(1, Count("queue:  23 "));
+			Run("wait 30");
+			Assert.Equal(2, Count("queue:  23 "));
+			End();
+		}
+	}
+
+	[Fact]
+	public void J19_ChatFromThePhonesDialogIsSentAndShownInBothBubbles()
+	{
+		using (new Server())
+		{
+			Begin(() => PlayerPrefs.SetInt("UserCoins", 5000));
+			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonPlay");
+			Assert.True(Until(() => Application.loadedLevel == 3 && GameObject.Find("game") != null, 40), "no match");
+			Assert.Contains("queue:  17 ", Run("send Platform TextMessage hello"));
+			Assert.Equal("hello", Session.Text("game/ui/chat0"));
+			Assert.True(Until(() => Session.Text("game/ui/chat1") == "hello"));
+			End();
+		}
+	}
+
+	[Fact]
+	public void J20_ProfileShowsThePlayerAndConfirmsIconAndNameChanges()
+	{
+		using (new Server())
+		{
+			Begin(() => PlayerPrefs.SetInt("Ring11", 4));
+			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonHead", "wait 1");
+			Assert.Equal("Lv.1", Session.Text("vsOnline/profile/level"));
+			Assert.Equal(0f, Session.Find("vsOnline/profile/levelProgress").GetComponent<UISprite>().fillAmount);
+			Assert.Equal("Archer1", Session.Text("vsOnline/profile/name"));
+			Assert.Equal("0", Session.Text("vsOnline/profile/totalAward"));
+			Assert.Equal("0%", Session.Text("vsOnline/profile/winRate"));
+			Assert.Equal("4", Session.Text("vsOnline/profile/bullEyes"));
+
+			Run("click vsOnline/profile/head");
+			Assert.Contains("queue:  13 ", Run("click vsOnline/profile/buttonConfirm"));
+			Assert.True(Until(() => Seen("thread received api: 113")));
+			Assert.Equal(1, ItemManager.Instance().GetIconIndex(0));
+			Assert.False(Session.Find("vsOnline/profile/buttonConfirm").activeSelf);
+
+			Assert.Contains("[phone] ShowOriginalDialog 502", Run("click vsOnline/profile/buttonEdit"));
+			Assert.Contains("queue:  15 ", Run("send Platform TextUserName Robin"));
+			Assert.True(Until(() => Session.Text("vsOnline/profile/name") == "Robin"));
+			Assert.True(Seen("[phone] ShowToast 105"));
+			End();
+		}
+	}
+
+	[Fact]
+	public void J21_AFinishedTasksRewardIsCollectedOnce()
+	{
+		using (new Server())
+		{
+			Begin(() => { PlayerPrefs.SetInt("Ring8", 12); PlayerPrefs.SetInt("UserCoins", 100); });
+			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonAchievements", "wait 1");
+			Transform grid = Session.Find("vsOnline/achievements/grid").transform;
+			Assert.Equal("12/10", grid.GetChild(5).Find("coin").GetComponent<UILabel>().text);
+			Assert.Equal("0/5", grid.GetChild(0).Find("coin").GetComponent<UILabel>().text);
+			string button = "vsOnline/achievements/grid/" + grid.GetChild(5).name + "#5/Sprite";
+			Run("click " + button, "click " + button);
+			Assert.Equal(300, PlayerPrefs.GetInt("UserCoins", 0));
+			Assert.Equal(61, PlayerPrefs.GetInt("achievements0", 0));
+			Assert.Equal(1, PlayerPrefs.GetInt("achievements_cnt", 0));
+			Assert.Equal("12/50", grid.GetChild(5).Find("coin").GetComponent<UILabel>().text);
+			End();
+		}
+	}
+
+	[Fact]
+	public void J22_MyRankIsAskedAfterLoginAndShownInTheProfile()
+	{
+		using (new Server())
+		{
+			Begin();
+			Assert.Equal(1, Count("queue:  18 "));
+			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonHead", "wait 1");
+			Assert.Equal("Rank: 1", Session.Text("vsOnline/profile/rank"));
+			Assert.Equal(140f, Session.Find("vsOnline/profile/headPos").transform.localPosition.y);
+			End();
+		}
+	}
+
+	[Fact]
+	public void Framing_RequestsAndAnswersCarryTheirLengthsAndApiCodes()
+	{
+		NetManager.Dispose();
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 5678);
+		listener.Start();
+		try
+		{
+			Assert.True(NetConnect.Instance().Connect());
+			using (Socket s = listener.AcceptSocket())
+			{
+				byte[] body = Builder("CCPVPRankByIdRequest").SetUserId("me").SetQueryId("you").Build().ToByteArray();
+				NetConnect.Instance().call(false, 0x0102030405060708L, 18, body, null);
+				byte[] got = new byte[16 + body.Length];
+				for (int n = 0; n < got.Length; ) n += s.Receive(got, n, got.Length - n, SocketFlags.None);
+				Assert.Equal(Be(12 + body.Length, 4).Concat(Be(18, 4)).Concat(Be(0x0102030405060708L, 8)).Concat(body), got);
+
+				byte[] answer = Builder("CCPVPRankByIdResponse").SetUserId("you").SetRank(7).Build().ToByteArray();
+				s.Send(Be(4 + answer.Length, 4).Concat(Be(118, 4)).Concat(answer).Concat(Be(4, 4)).Concat(Be(123, 4)).ToArray());
+				ResponseMessage r = null;
+				Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
+				Assert.Equal(118, r.api);
+				Assert.Equal(7, (int)Parse("CCPVPRankByIdResponse", r.content).Rank);
+				Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
+				Assert.Equal(123, r.api);
+				Assert.Null(r.content);
+			}
+		}
+		finally
+		{
+			NetConnect.Dispose();
+			listener.Stop();
+		}
+	}
+
+	[Fact]
+	public void Messages_RoundTripScalarsRepeatedAndNestedFields()
+	{
+		dynamic req = Parse("CCPVPRequest", Builder("CCPVPRequest").SetUserId("u1").SetAimPx(-1.25f).SetRound(3).SetType(2).Build().ToByteArray());
+		Assert.Equal(new object[] { "u1", -1.25f, 3, 2, 0 }, new object[] { req.UserId, req.AimPx, req.Round, req.Type, req.ArrowIndex });
+
+		dynamic res = Parse("CCLoginResponse", Builder("CCLoginResponse").SetStatus(Builder("CCStatus").SetStatus(1).Build())
+			.SetPlayer(Builder("CCPlayer").SetUserName("Ann").SetExpTotal(1L << 40).Build())
+			.AddMaps(Builder("CCMap").SetContestType(1).Build()).AddMaps(Builder("CCMap").SetContestType(2).SetReward(360).Build())
+			.SetOnsaleType(-1).SetIsShowRank(true).Build().ToByteArray());
+		Assert.Equal(new object[] { 1, "Ann", 1L << 40, false, 2, 1, 2, 360, -1, true, false }, new object[] { res.Status.Status,
+			res.Player.UserName, res.Player.ExpTotal, res.Player.HasTasks, res.MapsList.Count, res.MapsList[0].ContestType,
+			res.MapsList[1].ContestType, res.MapsList[1].Reward, res.OnsaleType, res.IsShowRank, res.IsShowOnlinePlayer });
+	}
+
+	[Fact]
+	public void Connection_LostWhenTheServerGoesAndBackWithALoginWhenItReturns()
+	{
+		Server server = new Server();
+		Begin();
+		server.Dispose();
+		Assert.True(Until(() => !NetConnect.Instance().GetStatus()));
+		using (new Server())
+		{
+			Assert.True(Until(() => NetConnect.Instance().GetStatus() && Count("thread received api: 101") == 2), "no reconnect");
+			End();
+		}
+	}
+
+	[Fact]
+	public void Connection_ASecondLoginWithMyIdKicksMeOffAndLogsTheEvent()
+	{
+		using (new Server())
+		{
+			Begin();
+			using (System.Net.Sockets.TcpClient other = new System.Net.Sockets.TcpClient("127.0.0.1", 5678))
+			{
+				byte[] frame = LoginFrame(ItemManager.Instance().GetUniqueId());
+				other.GetStream().Write(frame, 0, frame.Length);
+				Assert.True(Until(() => Seen("[phone] flurryLogEvent 4000")));
+				Assert.False(NetConnect.Instance().GetStatus());
+			}
+			End();
+		}
+	}
+}

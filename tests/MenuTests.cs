@@ -1,20 +1,13 @@
 using System;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class MenuTests
 {
-	/// <summary>
-	/// Starts the game as a new run of the app: the once-a-run daily bonus flags start cleared when
-	/// `bonusDue`, else marked shown so the panel does not open over the menu mid-test.
-	/// </summary>
 	static MenuScene Start(Action prefs = null, bool bonusDue = false)
 	{
-		GameHelper.isDailyBonusShow = !bonusDue;
-		typeof(MenuScene).GetField("isShowingDailyBonus", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Session.Start(() => { PlayerPrefs.SetInt("Opened", 1); GameVar.isFirstOpen = false; if (prefs != null) prefs(); });
+		Session.StartMenu(prefs, bonusDue);
 		return Session.Find("menu").GetComponent<MenuScene>();
 	}
 

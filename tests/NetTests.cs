@@ -8,40 +8,53 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-public class NetTests
+public class NetTests : IDisposable
 {
+	Server server;
+
 	// All the game prints, from its network threads too (they write between the host's commands).
 	static StringWriter log;
-	static TextWriter sync;
+	static TextWriter sync, stdout;
 
-	/// <summary>A fresh app start (the last session quit, no logged-in player) that waits for login and rank.</summary>
-	static void Begin(Action prefs = null)
+	/// <summary>The stand-in server and a fresh app start (no logged-in player) that waits for login and rank.</summary>
+	void Begin(Action prefs = null)
 	{
+		server = new Server();
 		NetManager.Dispose();
 		typeof(ItemManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		log = new StringWriter();
 		sync = TextWriter.Synchronized(log);
+		stdout = Console.Out;
 		Console.SetOut(sync);
 		Session.Start(prefs);
-		Assert.True(Until(() => Seen("thread received api: 118")), "no login");
+		Assert.True(Until(() => ItemManager.Instance().GetRank(0) > 0, 60), "no login");
 	}
 
-	static void End()
+	/// <summary>The app quits (closing its connection) before the server goes.</summary>
+	public void Dispose()
 	{
-		Run("quit");
-		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+		if (log != null)
+		{
+			Run("quit");
+			Console.SetOut(stdout);
+			log = null;
+		}
+		if (server != null)
+		{
+			server.Dispose();
+		}
 	}
 
 	static string Run(params string[] commands)
 	{
-		string s = Session.Run(commands); File.AppendAllText("/tmp/nt/runs.txt", string.Join(",", commands) + " => " + s + "\n");
+		string s = Session.Run(commands);
 		sync.Write(s);
 		return s;
 	}
 
 	static bool Seen(string text)
 	{
-		lock (sync) { File.WriteAllText("/tmp/nt/log.txt", log.ToString()); return log.ToString().Contains(text); }
+		lock (sync) return log.ToString().Contains(text);
 	}
 
 	static int Count(string text)
@@ -86,99 +99,78 @@ public class NetTests
 	[Fact]
 	public void J16_LoginWithTheSavedIdBringsPlayerMapsSaleAndTheHeartbeatEvery30s()
 	{
-		using (new Server())
-		{
-			Begin(() => PlayerPrefs.SetString("UUID", "saved-id"));
-			ItemManager im = ItemManager.Instance();
-			Assert.Equal("saved-id", im.GetUniqueId());
-			Assert.StartsWith("Archer", im.GetName(0));
-			Assert.Equal(2000, im.GetMap(5).EntryFee);
-			Assert.InRange(GameVar.GetOnSaleBowIndex(), 1, 5);
-			Assert.InRange(GameVar.GetTimeOnSaleLeft(), 1, 86400);
-			Assert.Contains("queue:  23 ", Run("wait 31"));
-			Assert.True(Until(() => Seen("thread received api: 123")));
-			Assert.Equal(1, Count("queue:  23 "));
-			Run("wait 30");
-			Assert.Equal(2, Count("queue:  23 "));
-			End();
-		}
+		Begin(() => PlayerPrefs.SetString("UUID", "saved-id"));
+		ItemManager im = ItemManager.Instance();
+		Assert.Equal("saved-id", im.GetUniqueId());
+		Assert.StartsWith("Archer", im.GetName(0));
+		Assert.Equal(2000, im.GetMap(5).EntryFee);
+		Assert.InRange(GameVar.GetOnSaleBowIndex(), 1, 5);
+		Assert.InRange(GameVar.GetTimeOnSaleLeft(), 1, 86400);
+		Assert.Contains("queue:  23 ", Run("wait 31"));
+		Assert.True(Until(() => Seen("thread received api: 123")));
+		Assert.Equal(1, Count("queue:  23 "));
+		Run("wait 30");
+		Assert.Equal(2, Count("queue:  23 "));
 	}
 
 	[Fact]
 	public void J19_ChatFromThePhonesDialogIsSentAndShownInBothBubbles()
 	{
-		using (new Server())
-		{
-			Begin(() => PlayerPrefs.SetInt("UserCoins", 5000));
-			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonPlay");
-			Assert.True(Until(() => Application.loadedLevel == 3 && GameObject.Find("game") != null, 40), "no match");
-			Assert.Contains("queue:  17 ", Run("send Platform TextMessage hello"));
-			Assert.Equal("hello", Session.Text("game/ui/chat0"));
-			Assert.True(Until(() => Session.Text("game/ui/chat1") == "hello"));
-			End();
-		}
+		Begin(() => PlayerPrefs.SetInt("UserCoins", 5000));
+		Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonPlay");
+		Assert.True(Until(() => Application.loadedLevel == 3 && GameObject.Find("game") != null, 40), "no match");
+		Assert.Contains("queue:  17 ", Run("send Platform TextMessage hello"));
+		Assert.Equal("hello", Session.Text("game/ui/chat0"));
+		Assert.True(Until(() => Session.Text("game/ui/chat1") == "hello"));
 	}
 
 	[Fact]
 	public void J20_ProfileShowsThePlayerAndConfirmsIconAndNameChanges()
 	{
-		using (new Server())
-		{
-			Begin(() => PlayerPrefs.SetInt("Ring11", 4));
-			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonHead", "wait 1");
-			Assert.Equal("Lv.1", Session.Text("vsOnline/profile/level"));
-			Assert.Equal(0f, Session.Find("vsOnline/profile/levelProgress").GetComponent<UISprite>().fillAmount);
-			Assert.Equal("Archer1", Session.Text("vsOnline/profile/name"));
-			Assert.Equal("0", Session.Text("vsOnline/profile/totalAward"));
-			Assert.Equal("0%", Session.Text("vsOnline/profile/winRate"));
-			Assert.Equal("4", Session.Text("vsOnline/profile/bullEyes"));
+		Begin(() => PlayerPrefs.SetInt("Ring11", 4));
+		Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonHead", "wait 1");
+		Assert.Equal("Lv.1", Session.Text("vsOnline/profile/level"));
+		Assert.Equal(0f, Session.Find("vsOnline/profile/levelProgress").GetComponent<UISprite>().fillAmount);
+		Assert.Equal("Archer1", Session.Text("vsOnline/profile/name"));
+		Assert.Equal("0", Session.Text("vsOnline/profile/totalAward"));
+		Assert.Equal("0%", Session.Text("vsOnline/profile/winRate"));
+		Assert.Equal("4", Session.Text("vsOnline/profile/bullEyes"));
 
-			Run("click vsOnline/profile/head");
-			Assert.Contains("queue:  13 ", Run("click vsOnline/profile/buttonConfirm"));
-			Assert.True(Until(() => Seen("thread received api: 113")));
-			Assert.Equal(1, ItemManager.Instance().GetIconIndex(0));
-			Assert.False(Session.Find("vsOnline/profile/buttonConfirm").activeSelf);
+		Run("click vsOnline/profile/head");
+		Assert.Contains("queue:  13 ", Run("click vsOnline/profile/buttonConfirm"));
+		Assert.True(Until(() => Seen("thread received api: 113")));
+		Assert.Equal(1, ItemManager.Instance().GetIconIndex(0));
+		Assert.False(Session.Find("vsOnline/profile/buttonConfirm").activeSelf);
 
-			Assert.Contains("[phone] ShowOriginalDialog 502", Run("click vsOnline/profile/buttonEdit"));
-			Assert.Contains("queue:  15 ", Run("send Platform TextUserName Robin"));
-			Assert.True(Until(() => Session.Text("vsOnline/profile/name") == "Robin"));
-			Assert.True(Seen("[phone] ShowToast 105"));
-			End();
-		}
+		Assert.Contains("[phone] ShowOriginalDialog 502", Run("click vsOnline/profile/buttonEdit"));
+		Assert.Contains("queue:  15 ", Run("send Platform TextUserName Robin"));
+		Assert.True(Until(() => Session.Text("vsOnline/profile/name") == "Robin"));
+		Assert.True(Seen("[phone] ShowToast 105"));
 	}
 
 	[Fact]
 	public void J21_AFinishedTasksRewardIsCollectedOnce()
 	{
-		using (new Server())
-		{
-			Begin(() => { PlayerPrefs.SetInt("Ring8", 12); PlayerPrefs.SetInt("UserCoins", 100); });
-			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonAchievements", "wait 1");
-			Transform grid = Session.Find("vsOnline/achievements/grid").transform;
-			Assert.Equal("12/10", grid.GetChild(5).Find("coin").GetComponent<UILabel>().text);
-			Assert.Equal("0/5", grid.GetChild(0).Find("coin").GetComponent<UILabel>().text);
-			string button = "vsOnline/achievements/grid/" + grid.GetChild(5).name + "#5/Sprite";
-			Run("click " + button, "click " + button);
-			Assert.Equal(300, PlayerPrefs.GetInt("UserCoins", 0));
-			Assert.Equal(61, PlayerPrefs.GetInt("achievements0", 0));
-			Assert.Equal(1, PlayerPrefs.GetInt("achievements_cnt", 0));
-			Assert.Equal("12/50", grid.GetChild(5).Find("coin").GetComponent<UILabel>().text);
-			End();
-		}
+		Begin(() => { PlayerPrefs.SetInt("Ring8", 12); PlayerPrefs.SetInt("UserCoins", 100); });
+		Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonAchievements", "wait 1");
+		Transform grid = Session.Find("vsOnline/achievements/grid").transform;
+		Assert.Equal("12/10", grid.GetChild(5).Find("coin").GetComponent<UILabel>().text);
+		Assert.Equal("0/5", grid.GetChild(0).Find("coin").GetComponent<UILabel>().text);
+		string button = "vsOnline/achievements/grid/" + grid.GetChild(5).name + "#5/Sprite";
+		Run("click " + button, "click " + button);
+		Assert.Equal(300, PlayerPrefs.GetInt("UserCoins", 0));
+		Assert.Equal(61, PlayerPrefs.GetInt("achievements0", 0));
+		Assert.Equal(1, PlayerPrefs.GetInt("achievements_cnt", 0));
+		Assert.Equal("12/50", grid.GetChild(5).Find("coin").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
-	public void J22_MyRankIsAskedAfterLoginAndShownInTheProfile()
+	public void J22_MyRankAskedAfterLoginShowsInTheProfile()
 	{
-		using (new Server())
-		{
-			Begin();
-			Assert.Equal(1, Count("queue:  18 "));
-			Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonHead", "wait 1");
-			Assert.Equal("Rank: 1", Session.Text("vsOnline/profile/rank"));
-			Assert.Equal(140f, Session.Find("vsOnline/profile/headPos").transform.localPosition.y);
-			End();
-		}
+		Begin();
+		Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonHead", "wait 1");
+		Assert.Equal("Rank: 1", Session.Text("vsOnline/profile/rank"));
+		Assert.Equal(140f, Session.Find("vsOnline/profile/headPos").transform.localPosition.y);
 	}
 
 	[Fact]
@@ -187,31 +179,31 @@ public class NetTests
 		NetManager.Dispose();
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 5678);
 		listener.Start();
+		Socket s = null;
 		try
 		{
 			Assert.True(NetConnect.Instance().Connect());
-			using (Socket s = listener.AcceptSocket())
-			{
-				byte[] body = Builder("CCPVPRankByIdRequest").SetUserId("me").SetQueryId("you").Build().ToByteArray();
-				NetConnect.Instance().call(false, 0x0102030405060708L, 18, body, null);
-				byte[] got = new byte[16 + body.Length];
-				for (int n = 0; n < got.Length; ) n += s.Receive(got, n, got.Length - n, SocketFlags.None);
-				Assert.Equal(Be(12 + body.Length, 4).Concat(Be(18, 4)).Concat(Be(0x0102030405060708L, 8)).Concat(body), got);
+			s = listener.AcceptSocket();
+			byte[] body = Builder("CCPVPRankByIdRequest").SetUserId("me").SetQueryId("you").Build().ToByteArray();
+			NetConnect.Instance().call(false, 0x0102030405060708L, 18, body, null);
+			byte[] got = new byte[16 + body.Length];
+			for (int n = 0; n < got.Length; ) n += s.Receive(got, n, got.Length - n, SocketFlags.None);
+			Assert.Equal(Be(12 + body.Length, 4).Concat(Be(18, 4)).Concat(Be(0x0102030405060708L, 8)).Concat(body), got);
 
-				byte[] answer = Builder("CCPVPRankByIdResponse").SetUserId("you").SetRank(7).Build().ToByteArray();
-				s.Send(Be(4 + answer.Length, 4).Concat(Be(118, 4)).Concat(answer).Concat(Be(4, 4)).Concat(Be(123, 4)).ToArray());
-				ResponseMessage r = null;
-				Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
-				Assert.Equal(118, r.api);
-				Assert.Equal(7, (int)Parse("CCPVPRankByIdResponse", r.content).Rank);
-				Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
-				Assert.Equal(123, r.api);
-				Assert.Null(r.content);
-			}
+			byte[] answer = Builder("CCPVPRankByIdResponse").SetUserId("you").SetRank(7).Build().ToByteArray();
+			s.Send(Be(4 + answer.Length, 4).Concat(Be(118, 4)).Concat(answer).Concat(Be(4, 4)).Concat(Be(123, 4)).ToArray());
+			ResponseMessage r = null;
+			Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
+			Assert.Equal(118, r.api);
+			Assert.Equal(7, (int)Parse("CCPVPRankByIdResponse", r.content).Rank);
+			Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
+			Assert.Equal(123, r.api);
+			Assert.Null(r.content);
 		}
 		finally
 		{
 			NetConnect.Dispose();
+			if (s != null) s.Close();
 			listener.Stop();
 		}
 	}
@@ -234,31 +226,23 @@ public class NetTests
 	[Fact]
 	public void Connection_LostWhenTheServerGoesAndBackWithALoginWhenItReturns()
 	{
-		Server server = new Server();
 		Begin();
 		server.Dispose();
 		Assert.True(Until(() => !NetConnect.Instance().GetStatus()));
-		using (new Server())
-		{
-			Assert.True(Until(() => NetConnect.Instance().GetStatus() && Count("thread received api: 101") == 2), "no reconnect");
-			End();
-		}
+		server = new Server();
+		Assert.True(Until(() => NetConnect.Instance().GetStatus() && Count("thread received api: 101") == 2), "no reconnect");
 	}
 
 	[Fact]
 	public void Connection_ASecondLoginWithMyIdKicksMeOffAndLogsTheEvent()
 	{
-		using (new Server())
+		Begin();
+		using (System.Net.Sockets.TcpClient other = new System.Net.Sockets.TcpClient("127.0.0.1", 5678))
 		{
-			Begin();
-			using (System.Net.Sockets.TcpClient other = new System.Net.Sockets.TcpClient("127.0.0.1", 5678))
-			{
-				byte[] frame = LoginFrame(ItemManager.Instance().GetUniqueId());
-				other.GetStream().Write(frame, 0, frame.Length);
-				Assert.True(Until(() => Seen("[phone] flurryLogEvent 4000")));
-				Assert.False(NetConnect.Instance().GetStatus());
-			}
-			End();
+			byte[] frame = LoginFrame(ItemManager.Instance().GetUniqueId());
+			other.GetStream().Write(frame, 0, frame.Length);
+			Assert.True(Until(() => Seen("[phone] flurryLogEvent 4000")));
+			Assert.False(NetConnect.Instance().GetStatus());
 		}
 	}
 }

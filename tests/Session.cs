@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,17 @@ public static class Session
 		GameHelper.NEXTSCENE = 1;
 		HostProgram.Setup();
 		Run("wait 0.5");
+	}
+
+	/// <summary>
+	/// Start as a later run of the app: the once-a-run daily bonus flags start cleared when
+	/// `bonusDue`, else marked shown so the panel does not open over the menu mid-test.
+	/// </summary>
+	public static void StartMenu(Action prefs = null, bool bonusDue = false)
+	{
+		GameHelper.isDailyBonusShow = !bonusDue;
+		typeof(MenuScene).GetField("isShowingDailyBonus", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Start(() => { PlayerPrefs.SetInt("Opened", 1); GameVar.isFirstOpen = false; if (prefs != null) prefs(); });
 	}
 
 	/// <summary>Runs host commands one after another and returns what they printed.</summary>

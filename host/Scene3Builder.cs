@@ -7,9 +7,9 @@ using UnityEngine;
 public static class Scene3Builder
 {
 	private const float RING = 0.061f;
-	// Where CameraMove rests the main camera (outside the first background scene, whose camera
-	// stands higher and further back); the sight is placed for this position.
-	private static readonly Vector3 cameraPos = new Vector3(0.6f, 1.6f, -2.52f);
+	// Where CameraMove rests the main camera in the first world's background scene (field of view
+	// 45); the sight is placed for this view. Other scenes put the camera at (0.6, 1.6, -2.52).
+	private static readonly Vector3 cameraPos = new Vector3(0.6f, 2f, -4.52f);
 
 	public static void Build()
 	{
@@ -119,9 +119,9 @@ public static class Scene3Builder
 		Obj("arrowTail", shot.gameObject);
 		pa.arrowObject = EngineHost.MakePrefab(shot.gameObject);
 
-		// The UI, seen by its own camera at the origin (same field of view as the main camera).
+		// The UI, seen by its own camera at the origin (the main camera's field of view there).
 		GameObject ui = Obj("ui", game);
-		ui.AddComponent<Camera>();
+		ui.AddComponent<Camera>().fieldOfView = 45f;
 		ui.AddComponent<UICamera>();
 		gc.textScore = Add<UILabel>("score", ui);
 		gc.textArrows = Add<UILabel>("arrows", ui);
@@ -229,7 +229,7 @@ public static class Scene3Builder
 			GameObject go = new GameObject(name + i);
 			go.tag = tags[i];
 			go.AddComponent<UniqueIds>().id = i;
-			go.AddComponent<SphereCollider>().radius = balloon ? 0.12f : 0.3f;
+			go.AddComponent<SphereCollider>().radius = balloon ? 0.12f : 0.4f;
 			if (balloon) go.AddComponent<BalloonEffect>();
 			DestroyByContract contract = go.AddComponent<DestroyByContract>();
 			contract.particalsRed = EngineHost.MakePrefab(new GameObject("popRed"));

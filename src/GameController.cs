@@ -192,7 +192,7 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 	/// </summary>
 	public void ChangeArrowState()
 	{
-		playerAiming.ChangeArrowIndex(GameVar.GetArrowIndex());
+		playerAiming.ChangeArrowIndex(DialogReady.useingame ? DialogReady.Try_ArrowId : GameVar.GetArrowIndex());
 	}
 
 	public void SetTutorialEnd()

@@ -6,10 +6,10 @@ public class GiftPatternManager : MonoBehaviour
 	public SoundManager soundManager;
 	public GameObject[] bottlePrefabs;
 	/// <summary>
-	/// Two shelves of four bottles.
+	/// Two shelves of three bottles.
 	/// </summary>
-	private float[] patterX = new float[] { -1.5f, -0.5f, 0.5f, 1.5f, -1.5f, -0.5f, 0.5f, 1.5f };
-	private float[] patterY = new float[] { 0f, 0f, 0f, 0f, 1.2f, 1.2f, 1.2f, 1.2f };
+	private float[] patterX = new float[] { -1f, 0f, 1f, -1f, 0f, 1f };
+	private float[] patterY = new float[] { 0f, 0f, 0f, 1.2f, 1.2f, 1.2f };
 
 	/// <summary>
 	/// Replaces every bottle with a new row of bottles of random colours. Returns the bottle count.

@@ -59,6 +59,8 @@ public class ItemManager
 		{
 			oppo = new Player(data);
 			oppo_data = data;
+			if (is_show_rank && NetManager.Instance() != null)
+				NetManager.Instance().PushEvent(18000);
 		}
 		return oppo;
 	}

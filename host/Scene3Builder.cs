@@ -7,12 +7,14 @@ using UnityEngine;
 public static class Scene3Builder
 {
 	private const float RING = 0.061f;
-	// Where CameraMove rests the main camera in the first world's background scene (field of view
-	// 45); the sight is placed for this view. Other scenes put the camera at (0.6, 1.6, -2.52).
-	private static readonly Vector3 cameraPos = new Vector3(0.6f, 2f, -4.52f);
 
 	public static void Build()
 	{
+		// Where CameraMove rests the main camera: in the first world's background scene at
+		// (0.6, 2, -4.52) with a field of view of 45, in the others at (0.6, 1.6, -2.52) with 60.
+		// The target's height and the sight are placed for that view.
+		bool firstScene = SceneManager.Instance().GetSceneIndex() == 0;
+		Vector3 cameraPos = firstScene ? new Vector3(0.6f, 2f, -4.52f) : new Vector3(0.6f, 1.6f, -2.52f);
 		GameController gc = Add<GameController>("game", null);
 		GameObject game = gc.gameObject;
 
@@ -121,7 +123,7 @@ public static class Scene3Builder
 
 		// The UI, seen by its own camera at the origin (the main camera's field of view there).
 		GameObject ui = Obj("ui", game);
-		ui.AddComponent<Camera>().fieldOfView = 45f;
+		ui.AddComponent<Camera>().fieldOfView = firstScene ? 45f : 60f;
 		ui.AddComponent<UICamera>();
 		gc.textScore = Add<UILabel>("score", ui);
 		gc.textArrows = Add<UILabel>("arrows", ui);

@@ -105,6 +105,10 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 			return;
 		}
 		playerAiming.HandleTouchEvent();
+		if (GameVar.gameMode == GameMode.VsOnline && !GameVar.isMyTurn && GameVar.pvpType == Var.PVP_TYPE_SHOOT && arrowState <= GameState.Touching)
+		{
+			AimAtOpponentShot();
+		}
 		if (arrowState != GameState.Idle && panelGameBegin.activeSelf)
 		{
 			panelGameBegin.SetActive(false);
@@ -143,6 +147,22 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 			}
 		}
 		arrowState = state;
+	}
+
+	/// <summary>
+	/// Before the opponent's shot is replayed, the view turns so that the sight's ray meets the point it
+	/// shot at (moved from the round's reference position to the target's): the replay scores that ring.
+	/// </summary>
+	private void AimAtOpponentShot()
+	{
+		Transform cam = Camera.main.transform;
+		Vector3 at = GameVar.pvpAimPos + targetSetPositionTarget.transform.position;
+		if (GameVar.vsOnlineData != null)
+		{
+			at -= new Vector3(GameVar.vsOnlineData.Posx, GameVar.vsOnlineData.Posy, GameVar.vsOnlineData.Posz);
+		}
+		Vector3 ray = Camera.main.ScreenPointToRay(UICamera.mainCamera.WorldToScreenPoint(playerAiming.focusObj.transform.position)).direction;
+		cam.rotation = Quaternion.AngleAxis(Vector3.Angle(ray, at - cam.position), Vector3.Cross(ray, at - cam.position)) * cam.rotation;
 	}
 
 	public bool IsInState(GameState state)
@@ -380,7 +400,7 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 	{
 		bool online = GameVar.gameMode == GameMode.VsOnline;
 		textScore.text = string.Empty + score;
-		textArrows.text = string.Empty + (online ? Var.SCORE_COUNT - GameVar.roundIndex : arrowCount);
+		textArrows.text = string.Empty + (online ? Var.SCORE_COUNT - GameVar.roundIndex / 2 : arrowCount);
 		textWind.text = GameVar.airSpeed.ToString("0.0");
 		textTurn.text = !online ? string.Empty : (GameVar.isMyTurn ? "Your turn" : "Opponent's turn");
 	}

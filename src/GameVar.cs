@@ -486,7 +486,9 @@ public class GameVar
         }
         int type = Var.PVP_TYPE_AIMING;
         Vector3 angles = (PlayerAiming.Instance() != null) ? PlayerAiming.Instance().transform.localEulerAngles : Vector3.zero;
-        if (PlayerAiming.Instance() == null || aim.x != angles.x || aim.y != angles.y || aim.z != angles.z)
+        // An aim is sent with the bow's angles while the player holds the touch; a shot that
+        // missed everything may fly to a point equal to those angles, so it is told by no touch.
+        if (PlayerAiming.Instance() == null || aim.x != angles.x || aim.y != angles.y || aim.z != angles.z || (Input.touchCount == 0 && !Input.GetMouseButton(0)))
         {
             type = Var.PVP_TYPE_SHOOT;
             pvpShotRound = round;

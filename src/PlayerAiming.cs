@@ -836,7 +836,7 @@ public class PlayerAiming : MonoBehaviour {
         {
             hasEquipStabilizer = false;
             GameVar.SetEquipStatus(2, 2, 0);
-            equipBowIndex = GameVar.GetBowEquipIndex();
+            ChangeBowIndex(GameVar.GetBowEquipIndex());
         }
 
         if (hasEquipNavigator)

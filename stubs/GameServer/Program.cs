@@ -51,7 +51,7 @@ class Conn
 class Program
 {
 	public const int SCORE_COUNT = 5;
-	const float RING_WIDTH = 0.1f, CENTRE = 0.031f;
+	const float RING_WIDTH = 0.061f, CENTRE = 0.031f;
 	const int WIN = 1, LOSE = 2, DRAW = 3;
 	static readonly int[] FEES = { 100, 200, 500, 1000, 2000 }, DISTANCES = { 30, 40, 50, 60, 70 };
 	static readonly object sync = new object();
@@ -239,7 +239,7 @@ class Program
 	}
 
 	/// <summary>
-	/// The score of an aim point: ring N (radius RING_WIDTH * N) around the target centre scores 11 - N,
+	/// The score of an aim point: ring N (radius RING_WIDTH * N, as the scene's neikuangN) around the target centre scores 11 - N,
 	/// the centre 12, outside ring 9 nothing (0).
 	/// </summary>
 	static int Score(CCRoundData r, float x, float y)

@@ -177,17 +177,20 @@ public class NetTests : IDisposable
 	public void Framing_RequestsAndAnswersCarryTheirLengthsAndApiCodes()
 	{
 		NetManager.Dispose();
+		EngineHost.Reset();
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 5678);
 		listener.Start();
 		Socket s = null;
 		try
 		{
 			Assert.True(NetConnect.Instance().Connect());
+			Assert.True(Session.WaitFor(() => listener.Pending()), "no connection");
 			s = listener.AcceptSocket();
+			s.ReceiveTimeout = 10000;
 			byte[] body = Builder("CCPVPRankByIdRequest").SetUserId("me").SetQueryId("you").Build().ToByteArray();
 			NetConnect.Instance().call(false, 0x0102030405060708L, 18, body, null);
 			byte[] got = new byte[16 + body.Length];
-			for (int n = 0; n < got.Length; ) n += s.Receive(got, n, got.Length - n, SocketFlags.None);
+			for (int n = 0, k = 1; n < got.Length && k > 0; n += k) k = s.Receive(got, n, got.Length - n, SocketFlags.None);
 			Assert.Equal(Be(12 + body.Length, 4).Concat(Be(18, 4)).Concat(Be(0x0102030405060708L, 8)).Concat(body), got);
 
 			byte[] answer = Builder("CCPVPRankByIdResponse").SetUserId("you").SetRank(7).Build().ToByteArray();

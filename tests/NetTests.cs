@@ -185,7 +185,13 @@ public class NetTests : IDisposable
 		{
 			Assert.True(NetConnect.Instance().Connect());
 			Assert.True(Session.WaitFor(() => listener.Pending()), "no connection");
-			s = listener.AcceptSocket();
+			// Reconnect attempts left over from earlier sessions may have come before ours: take the last.
+			Thread.Sleep(200);
+			while (listener.Pending())
+			{
+				if (s != null) s.Close();
+				s = listener.AcceptSocket();
+			}
 			s.ReceiveTimeout = 10000;
 			byte[] body = Builder("CCPVPRankByIdRequest").SetUserId("me").SetQueryId("you").Build().ToByteArray();
 			NetConnect.Instance().call(false, 0x0102030405060708L, 18, body, null);

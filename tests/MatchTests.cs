@@ -9,38 +9,14 @@ using UnityEngine;
 using Xunit;
 
 // J17/J18: the online match against the stand-in server's robot, played through the host.
-public class MatchTests : IDisposable
+public class MatchTests : OnlineTests
 {
-	Server server;
-	static StringWriter log;
-	static TextWriter sync, stdout;
-
 	/// <summary>The server (args: port, robot patience), a fresh start with isolated network singletons, logged in.</summary>
 	void Begin(int coins, string args = "")
 	{
-		server = new Server(args);
-		NetManager.Dispose();
-		typeof(ItemManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		log = new StringWriter();
-		sync = TextWriter.Synchronized(log);
-		stdout = Console.Out;
-		Console.SetOut(sync);
+		Connect(args);
 		Session.StartMenu(() => PlayerPrefs.SetInt("UserCoins", coins));
 		Assert.True(Until(() => ItemManager.Instance().GetMap(1) != null, 30), "no login");
-	}
-
-	public void Dispose()
-	{
-		if (log != null) { Run("quit"); Console.SetOut(stdout); log = null; }
-		if (server != null) server.Dispose();
-	}
-
-	static string Run(params string[] c) { string s = Session.Run(c); sync.Write(s); return s; }
-
-	static bool Until(Func<bool> cond, float seconds = 20f)
-	{
-		for (float t = 0; t < seconds && !cond(); t += 0.1f) { Run("wait 0.1"); Thread.Sleep(20); }
-		return cond();
 	}
 
 	static bool On(string path) { return Session.Find(path).activeInHierarchy; }

@@ -8,48 +8,14 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-public class NetTests : IDisposable
+public class NetTests : OnlineTests
 {
-	Server server;
-
-	// All the game prints, from its network threads too (they write between the host's commands).
-	static StringWriter log;
-	static TextWriter sync, stdout;
-
 	/// <summary>The stand-in server and a fresh app start (no logged-in player) that waits for login and rank.</summary>
 	void Begin(Action prefs = null)
 	{
-		server = new Server();
-		NetManager.Dispose();
-		typeof(ItemManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		log = new StringWriter();
-		sync = TextWriter.Synchronized(log);
-		stdout = Console.Out;
-		Console.SetOut(sync);
+		Connect();
 		Session.Start(prefs);
 		Assert.True(Until(() => ItemManager.Instance().GetRank(0) > 0, 60), "no login");
-	}
-
-	/// <summary>The app quits (closing its connection) before the server goes.</summary>
-	public void Dispose()
-	{
-		if (log != null)
-		{
-			Run("quit");
-			Console.SetOut(stdout);
-			log = null;
-		}
-		if (server != null)
-		{
-			server.Dispose();
-		}
-	}
-
-	static string Run(params string[] commands)
-	{
-		string s = Session.Run(commands);
-		sync.Write(s);
-		return s;
 	}
 
 	static bool Seen(string text)
@@ -60,16 +26,6 @@ public class NetTests : IDisposable
 	static int Count(string text)
 	{
 		lock (sync) return log.ToString().Split(new[] { text }, StringSplitOptions.None).Length - 1;
-	}
-
-	static bool Until(Func<bool> condition, float seconds = 20f)
-	{
-		for (float t = 0; t < seconds && !condition(); t += 0.1f)
-		{
-			Run("wait 0.1");
-			Thread.Sleep(20);
-		}
-		return condition();
 	}
 
 	// zenradex is compiled into both Game and GameServer (both referenced), so Game's messages are taken by name.

@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -108,5 +109,59 @@ public sealed class Server : IDisposable
 		}
 		process.WaitForExit();
 		Thread.Sleep(200);
+	}
+}
+
+/// <summary>Base of the tests against the stand-in server: the server, isolated network singletons and
+/// all the game prints, from its network threads too (they write between the host's commands).</summary>
+public abstract class OnlineTests : IDisposable
+{
+	protected Server server;
+	protected static StringWriter log;
+	protected static TextWriter sync;
+	static TextWriter stdout;
+
+	/// <summary>The server (args: port, robot patience) and network singletons left by no earlier test.</summary>
+	protected void Connect(string serverArgs = "")
+	{
+		server = new Server(serverArgs);
+		NetManager.Dispose();
+		typeof(ItemManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		log = new StringWriter();
+		sync = TextWriter.Synchronized(log);
+		stdout = Console.Out;
+		Console.SetOut(sync);
+	}
+
+	/// <summary>The app quits (closing its connection) before the server goes.</summary>
+	public void Dispose()
+	{
+		if (log != null)
+		{
+			Run("quit");
+			Console.SetOut(stdout);
+			log = null;
+		}
+		if (server != null)
+		{
+			server.Dispose();
+		}
+	}
+
+	protected static string Run(params string[] commands)
+	{
+		string s = Session.Run(commands);
+		sync.Write(s);
+		return s;
+	}
+
+	protected static bool Until(Func<bool> condition, float seconds = 20f)
+	{
+		for (float t = 0; t < seconds && !condition(); t += 0.1f)
+		{
+			Run("wait 0.1");
+			Thread.Sleep(20);
+		}
+		return condition();
 	}
 }

@@ -28,17 +28,6 @@ public class NetTests : OnlineTests
 		lock (sync) return log.ToString().Split(new[] { text }, StringSplitOptions.None).Length - 1;
 	}
 
-	// zenradex is compiled into both Game and GameServer (both referenced), so Game's messages are taken by name.
-	static dynamic Builder(string type)
-	{
-		return typeof(NetManager).Assembly.GetType("zenradex." + type).GetMethod("CreateBuilder").Invoke(null, null);
-	}
-
-	static dynamic Parse(string type, byte[] data)
-	{
-		return typeof(NetManager).Assembly.GetType("zenradex." + type).GetMethod("ParseFrom", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).Invoke(null, new object[] { data });
-	}
-
 	static byte[] Be(long v, int n)
 	{
 		byte[] b = new byte[n];
@@ -48,7 +37,7 @@ public class NetTests : OnlineTests
 
 	static byte[] LoginFrame(string id)
 	{
-		byte[] body = Builder("CCLoginRequest").SetUserId(id).Build().ToByteArray();
+		byte[] body = zenradex.CCLoginRequest.CreateBuilder().SetUserId(id).Build().ToByteArray();
 		return Be(12 + body.Length, 4).Concat(Be(1, 4)).Concat(Be(1, 8)).Concat(body).ToArray();
 	}
 
@@ -149,18 +138,18 @@ public class NetTests : OnlineTests
 				s = listener.AcceptSocket();
 			}
 			s.ReceiveTimeout = 10000;
-			byte[] body = Builder("CCPVPRankByIdRequest").SetUserId("me").SetQueryId("you").Build().ToByteArray();
+			byte[] body = zenradex.CCPVPRankByIdRequest.CreateBuilder().SetUserId("me").SetQueryId("you").Build().ToByteArray();
 			NetConnect.Instance().call(false, 0x0102030405060708L, 18, body, null);
 			byte[] got = new byte[16 + body.Length];
 			for (int n = 0, k = 1; n < got.Length && k > 0; n += k) k = s.Receive(got, n, got.Length - n, SocketFlags.None);
 			Assert.Equal(Be(12 + body.Length, 4).Concat(Be(18, 4)).Concat(Be(0x0102030405060708L, 8)).Concat(body), got);
 
-			byte[] answer = Builder("CCPVPRankByIdResponse").SetUserId("you").SetRank(7).Build().ToByteArray();
+			byte[] answer = zenradex.CCPVPRankByIdResponse.CreateBuilder().SetUserId("you").SetRank(7).Build().ToByteArray();
 			s.Send(Be(4 + answer.Length, 4).Concat(Be(118, 4)).Concat(answer).Concat(Be(4, 4)).Concat(Be(123, 4)).ToArray());
 			ResponseMessage r = null;
 			Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
 			Assert.Equal(118, r.api);
-			Assert.Equal(7, (int)Parse("CCPVPRankByIdResponse", r.content).Rank);
+			Assert.Equal(7, zenradex.CCPVPRankByIdResponse.ParseFrom(r.content).Rank);
 			Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
 			Assert.Equal(123, r.api);
 			Assert.Null(r.content);
@@ -176,12 +165,12 @@ public class NetTests : OnlineTests
 	[Fact]
 	public void Messages_RoundTripScalarsRepeatedAndNestedFields()
 	{
-		dynamic req = Parse("CCPVPRequest", Builder("CCPVPRequest").SetUserId("u1").SetAimPx(-1.25f).SetRound(3).SetType(2).Build().ToByteArray());
+		var req = zenradex.CCPVPRequest.ParseFrom(zenradex.CCPVPRequest.CreateBuilder().SetUserId("u1").SetAimPx(-1.25f).SetRound(3).SetType(2).Build().ToByteArray());
 		Assert.Equal(new object[] { "u1", -1.25f, 3, 2, 0 }, new object[] { req.UserId, req.AimPx, req.Round, req.Type, req.ArrowIndex });
 
-		dynamic res = Parse("CCLoginResponse", Builder("CCLoginResponse").SetStatus(Builder("CCStatus").SetStatus(1).Build())
-			.SetPlayer(Builder("CCPlayer").SetUserName("Ann").SetExpTotal(1L << 40).Build())
-			.AddMaps(Builder("CCMap").SetContestType(1).Build()).AddMaps(Builder("CCMap").SetContestType(2).SetReward(360).Build())
+		var res = zenradex.CCLoginResponse.ParseFrom(zenradex.CCLoginResponse.CreateBuilder().SetStatus(zenradex.CCStatus.CreateBuilder().SetStatus(1).Build())
+			.SetPlayer(zenradex.CCPlayer.CreateBuilder().SetUserName("Ann").SetExpTotal(1L << 40).Build())
+			.AddMaps(zenradex.CCMap.CreateBuilder().SetContestType(1).Build()).AddMaps(zenradex.CCMap.CreateBuilder().SetContestType(2).SetReward(360).Build())
 			.SetOnsaleType(-1).SetIsShowRank(true).Build().ToByteArray());
 		Assert.Equal(new object[] { 1, "Ann", 1L << 40, false, 2, 1, 2, 360, -1, true, false }, new object[] { res.Status.Status,
 			res.Player.UserName, res.Player.ExpTotal, res.Player.HasTasks, res.MapsList.Count, res.MapsList[0].ContestType,

@@ -119,6 +119,12 @@ public static class HostProgram
 			break;
 		case "send":
 			GameObject target = GameObject.Find(a[1]);
+			if (a.Length < 3 || (a[2] != "TextMessage" && a[2] != "TextUserName"))
+			{
+				// Billing answers unpaid: only the text dialogs' answers are delivered.
+				Console.WriteLine("not a phone dialog answer: " + string.Join(" ", a, 2, a.Length - 2));
+				break;
+			}
 			if (target == null)
 			{
 				Console.WriteLine("not found: " + a[1]);

@@ -212,6 +212,14 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 	/// </summary>
 	public void ChangeArrowState()
 	{
+		// ArrowTypeChanger turns an index it already shows into arrow 0: the arrow is applied anew.
+		foreach (ArrowTypeChanger changer in playerAiming.arrowTypeChangerList)
+		{
+			if (changer != null)
+			{
+				changer.arrowIndex = -1;
+			}
+		}
 		playerAiming.ChangeArrowIndex(DialogReady.useingame ? DialogReady.Try_ArrowId : GameVar.GetArrowIndex());
 	}
 
@@ -265,6 +273,7 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 		if (!gameOver && (arrowCount <= 0 || (GameVar.gameMode != GameMode.Single && playerAiming.GetBalloonCount() <= 0)))
 		{
 			gameOver = true;
+			StopShooting();
 			Invoke("CheckGameEnd", 2f);
 		}
 	}
@@ -282,6 +291,7 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 			return;
 		}
 		gameOver = true;
+		StopShooting();
 		panelGameOver.SetActive(true);
 		DialogReady.useingame = false;
 		if (GameVar.gameMode == GameMode.VsOnline)
@@ -385,9 +395,22 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 
 	private void BackToList()
 	{
+		DialogReady.useingame = false;
 		GameHelper.menuButtonClickId = (GameVar.gameMode == GameMode.VsOnline) ? 7 : 0;
 		GameHelper.NEXTSCENE = 2;
 		Application.LoadLevel(0);
+	}
+
+	/// <summary>
+	/// A game that is over takes no more shots: the bow stops aiming and firing by itself, and the
+	/// fire buttons hide.
+	/// </summary>
+	private void StopShooting()
+	{
+		playerAiming.enabled = false;
+		ProcessFireKey fire = FindObjectOfType(typeof(ProcessFireKey)) as ProcessFireKey;
+		fire.btnFire.SetActive(false);
+		fire.btnFireVS.SetActive(false);
 	}
 
 	private void RefreshScoreboard()

@@ -978,7 +978,7 @@ public class PlayerAiming : MonoBehaviour {
                 if (GameVar.gameMode != GameMode.Reward && GameVar.gameMode != GameMode.Gift && hasEquipNavigator && !isDistanceNotEnough)
                 {
                     targetAimPosition = targetTransform.position;
-                    score = 10;
+                    score = ResultCalc(targetAimPosition);
                     targetAimAdjustPosition.Set(targetAimPosition.x, targetAimPosition.y, targetAimPosition.z);
                 }
                 else

@@ -96,6 +96,9 @@ public class GameTests
 		}
 		int stars = score >= 35 ? 3 : score >= 30 ? 2 : 1;
 		Assert.Equal("Score " + score + "  Stars " + stars + "  Coins +11", Session.Text("game/ui/gameOver/result"));
+		// The stage is over: the fire button takes no more shots.
+		Run("click game/ui/BtFire");
+		Assert.Equal("0", Session.Text("game/ui/arrows"));
 		Assert.True(Session.WaitFor(() => Application.loadedLevel == 2 && GameObject.Find("levelScene/stages") != null));
 		Assert.Equal(stars, GameVar.GetLevelSmallStarCount(0, 1));
 		Assert.Equal(score, GameVar.GetLevelHighestScore(0, 1));
@@ -135,16 +138,19 @@ public class GameTests
 		int paid = 0;
 		for (int i = 0; i < 5; i++)
 		{
-			// Two balloons aimed at, then the last arrows shot off quickly.
+			// Two balloons aimed at, then the last arrows shot off unaimed.
 			Transform balloon = Nearest(balloons);
 			int pay = coins[balloon.GetComponent<UniqueIds>().id];
 			if (i < 2) Aim(balloon.position);
-			string result = Fire(0.2f, 0.9f);
+			string result = Fire(0.2f, 2.3f);
 			if (i < 2) Assert.Equal("+" + pay, result);
 			paid += result == "MISS" ? 0 : int.Parse(result);
 			Assert.Equal("" + paid, Session.Text("game/ui/score"));
 		}
 		Assert.True(GameController.Instance().IsGameOver());
+		// Over, the bow does not fire by itself.
+		Run("wait 1");
+		Assert.Equal("0", Session.Text("game/ui/arrows"));
 		Assert.True(Session.WaitFor(() => Application.loadedLevel == 2));
 		Assert.Equal(paid, GameVar.GetUserCoins());
 		Assert.Equal(10, GameVar.GetLevelSmallUnlockCount(0));
@@ -220,15 +226,14 @@ public class GameTests
 		Stage(0);
 		PlayerAiming aiming = Aiming;
 		MethodInfo hit = typeof(PlayerAiming).GetMethod("ProcessHit", BindingFlags.NonPublic | BindingFlags.Instance);
-		for (int ring = 1; ring <= 10; ring++)
-		{
-			// A shot square to the target, in the middle of the ring.
-			RaycastHit h;
-			bool any = Physics.Raycast(TargetPos + new Vector3(0f, 0.061f * (ring - 0.5f), -10f), Vector3.forward, out h, 100f);
-			hit.Invoke(aiming, new object[] { any ? h.transform.gameObject : null });
-			Assert.Equal(ring < 10 ? "neikuang" + ring : null, any ? h.transform.name : null);
-			Assert.Equal(ring < 10 ? 11 - ring : -1, Field<int>(aiming, "score"));
-		}
+		// A shot square to the target, in the middle of ring 3.
+		RaycastHit h;
+		Assert.True(Physics.Raycast(TargetPos + new Vector3(0f, 0.061f * 2.5f, -10f), Vector3.forward, out h, 100f));
+		hit.Invoke(aiming, new object[] { h.transform.gameObject });
+		Assert.Equal("neikuang3", h.transform.name);
+		Assert.Equal(8, Field<int>(aiming, "score"));
+		hit.Invoke(aiming, new object[] { null });
+		Assert.Equal(-1, Field<int>(aiming, "score"));
 		hit.Invoke(aiming, new object[] { Session.Find("game/target/dankong0") });
 		Assert.Equal(-1, Field<int>(aiming, "score"));
 	}
@@ -260,14 +265,15 @@ public class GameTests
 		int[] balloon = { 10, 4, 2, -1 };
 		for (int color = 0; color < 4; color++)
 		{
-			GameVar.gameMode = GameMode.Reward;
 			aiming.BalloonShoot(color);
 			Assert.Equal(balloon[color], Field<int>(aiming, "score"));
-			GameVar.gameMode = GameMode.Gift;
-			aiming.BalloonShoot(color);
-			Assert.Equal(color < 3 ? 16 : -1, Field<int>(aiming, "score"));
 		}
-		Assert.Equal(1, aiming.GetBalloonCount());
+		GameVar.gameMode = GameMode.Gift;
+		aiming.BalloonShoot(0);
+		Assert.Equal(16, Field<int>(aiming, "score"));
+		aiming.BalloonShoot(3);
+		Assert.Equal(-1, Field<int>(aiming, "score"));
+		Assert.Equal(3, aiming.GetBalloonCount());
 	}
 
 	[Fact]

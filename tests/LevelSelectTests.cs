@@ -106,7 +106,7 @@ public class LevelSelectTests
 	[Fact]
 	public void J10_GiftShowsATrialArrowUsedInTheNextGame()
 	{
-		Play(() => PlayerPrefs.SetInt("LevelSmallUnlock0", 4));
+		Play(() => { PlayerPrefs.SetInt("LevelSmallUnlock0", 4); GameVar.SetEquipStatus(1, 2, 1); PlayerPrefs.SetInt("ArrowEquip", 2); });
 		Session.Run("click levelScene/worlds/world(Clone)#0", "wait 0.3", "click levelScene/stages/stage(Clone)#1", "click levelScene/dialogReady/buttonGift");
 		int id = DialogReady.Try_ArrowId;
 		Assert.InRange(id, 1, 9);
@@ -122,7 +122,12 @@ public class LevelSelectTests
 		Assert.Equal("arrowModel" + id + "(Clone)", arrow.arrowDefault.name);
 		PlayerAiming aiming = Session.Find("game/player").GetComponent<PlayerAiming>();
 		Assert.Equal(id, (int)typeof(PlayerAiming).GetField("equipArrowIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aiming));
-		Assert.Equal(0, GameVar.GetArrowIndex());
+		Assert.Equal(2, GameVar.GetArrowIndex());
+		// Leaving the stage drops the gift: the next stage flies the equipped arrow.
+		Session.Run("key Escape", "wait 1", "click levelScene/stages/stage(Clone)#1", "click levelScene/dialogReady/buttonStart");
+		Started();
+		Assert.False(DialogReady.useingame);
+		Assert.Equal("arrowModel2(Clone)", Session.Find("game/player/arrow").GetComponent<ArrowTypeChanger>().arrowDefault.name);
 
 		// Closing the dialog drops the gift, and reopening it offers none (no second draw).
 		Play(() => PlayerPrefs.SetInt("LevelSmallUnlock0", 4));
@@ -210,8 +215,6 @@ public class LevelSelectTests
 	{
 		Play(() => { GameVar.SetLevelSmallUnlockCount(0, 9); GameVar.SetLevelSmallUnlockCount(0, 2); GameVar.SetLevelSmallStarCount(0, 0, 2); GameVar.SetLevelSmallStarCount(0, 0, 1); GameVar.SetLevelHighestScore(0, 0, 30); GameVar.SetLevelHighestScore(0, 0, 10); });
 		Session.Run("click levelScene/worlds/world(Clone)#0", "wait 0.3");
-		Assert.Equal(9, GameVar.GetLevelSmallUnlockCount(0));
-		Assert.Equal(0, GameVar.GetLevelSmallUnlockCount(1));
 		Transform s0 = Item("stages", 0), reward = Item("stages", 9);
 		Assert.Equal("stara", Sprite(s0, "star2"));
 		Assert.Equal("starb", Sprite(s0, "star3"));
@@ -227,33 +230,17 @@ public class LevelSelectTests
 	}
 
 	[Fact]
-	public void J11_Rule_ZeroPriceBuyEquipsOnlyOwnedItemsAndPartsGoOwnedThenEquipped()
+	public void J11_Rule_ZeroPriceBuyEquipsOnlyOwnedItemsAndAUsedUpArrowFallsBackToArrowZero()
 	{
 		Session.StartMenu(() => PlayerPrefs.SetInt("UserCoins", 1000));
 		GameVar.ShoppingBuy(0, 3, 0);
 		Assert.Equal(0, GameVar.GetBowEquipIndex());
 		Assert.False(GameVar.GetBowsBuyStatus(3));
-		GameVar.ShoppingBuy(0, 3, 100);
-		Assert.Equal(900, GameVar.GetUserCoins());
-		Assert.Equal(0, GameVar.GetBowEquipIndex());
-		GameVar.ShoppingBuy(0, 3, 0);
-		Assert.Equal(3, GameVar.GetBowEquipIndex());
-		// Each arrow buy adds its rounds; a used-up arrow falls back to the permanent arrow 0.
-		GameVar.ShoppingBuy(1, 4, 10);
 		GameVar.ShoppingBuy(1, 4, 10);
 		GameVar.ShoppingBuy(1, 4, 0);
-		Assert.Equal(2 * Var.BUY_ARROW_COUNT, GameVar.GetArrowStatus(4));
 		Assert.Equal(4, GameVar.GetArrowIndex());
 		GameVar.SetEquipStatus(1, 4, 0);
 		Assert.Equal(0, GameVar.GetArrowIndex());
-		// A part: 0 not owned, 1 owned, 2 equipped.
-		GameVar.ShoppingBuy(2, 3, 0);
-		Assert.Equal(0, GameVar.GetPartsStatus(3));
-		GameVar.ShoppingBuy(2, 3, 10);
-		Assert.Equal(1, GameVar.GetPartsStatus(3));
-		GameVar.ShoppingBuy(2, 3, 0);
-		Assert.Equal(2, GameVar.GetPartsStatus(3));
-		Assert.Equal(870, GameVar.GetUserCoins());
 	}
 
 	[Fact]

@@ -157,6 +157,8 @@ public class MenuTests
 		string output = Session.Run("click menu/purchase/coin1/Sprite", "wait 0.5");
 		Assert.Contains("[billing] Pay 0: unpaid", output);
 		Assert.DoesNotContain("error", output);
+		// A typed purchase answer is no payment either.
+		Session.Run("send Platform OnPurchaseSuccess coin_9999");
 		Assert.Equal(100, GameVar.GetUserCoins());
 		Assert.True(Active("menu/purchase"));
 		Session.Run("click menu/purchase/buttonClose", "wait 0.5");

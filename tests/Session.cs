@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;

@@ -73,6 +73,7 @@ namespace UnityEngine
                 }
                 foreach (MonoBehaviour mb in list)
                     if (!mb.destroyed && mb.enableSent && mb.started) Send(mb, "LateUpdate", null);
+                Render();
                 foreach (MonoBehaviour mb in Behaviours())
                     foreach (Coroutine co in mb.coroutines.ToArray())
                         if (!mb.destroyed && co.wait is WaitForEndOfFrame) co.Step();
@@ -82,6 +83,27 @@ namespace UnityEngine
             finally { inFrame = false; }
             if (pendingLoad >= 0) { int n = pendingLoad; pendingLoad = -1; LoadScene(n); }
             Input.Roll();
+        }
+
+        // The cameras draw after LateUpdate: each active, enabled camera passes its image through the
+        // enabled behaviours of its object (OnRenderImage, each one's destination the next one's
+        // source); then OnGUI. Nothing is drawn.
+        static void Render()
+        {
+            foreach (GameObject go in All())
+            {
+                Camera cam = go.destroyed || go.prefab ? null : go.GetComponent<Camera>();
+                if (cam == null || !cam.enableSent) continue;
+                RenderTexture source = new RenderTexture { width = Screen.width, height = Screen.height };
+                foreach (Component c in go.components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    RenderTexture destination = new RenderTexture { width = Screen.width, height = Screen.height };
+                    if (mb != null && !mb.destroyed && mb.enableSent && mb.started && Send(mb, "OnRenderImage", source, destination)) source = destination;
+                }
+            }
+            foreach (MonoBehaviour mb in Behaviours())
+                if (!mb.destroyed && mb.enableSent && mb.started) Send(mb, "OnGUI", null);
         }
 
         public static void Pause(bool paused)
@@ -169,22 +191,23 @@ namespace UnityEngine
             lock (objects) objects.Remove(go);
         }
 
-        // Calls the named method (private too) with no argument or the one given; true when the object had it.
-        internal static bool Send(Component target, string name, object arg)
+        // Calls the named method (private too) with no argument or the one given (two: OnRenderImage); true when the object had it.
+        internal static bool Send(Component target, string name, object arg, object arg2 = null)
         {
+            int most = arg2 == null ? 1 : 2;
             Type type = target.GetType();
-            string key = type.AssemblyQualifiedName + ":" + name;
+            string key = type.AssemblyQualifiedName + ":" + name + ":" + most;
             MethodInfo m;
             if (!methods.TryGetValue(key, out m))
             {
                 for (Type t = type; t != null && m == null; t = t.BaseType)
                     foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (mi.Name == name && mi.GetParameters().Length <= 1) { m = mi; break; }
+                        if (mi.Name == name && mi.GetParameters().Length <= most) { m = mi; break; }
                 methods[key] = m;
             }
             if (m == null) return false;
             ParameterInfo[] ps = m.GetParameters();
-            object[] args = ps.Length == 0 ? null : new object[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
+            object[] args = ps.Length == 0 ? null : ps.Length == 2 ? new object[] { arg, arg2 } : new object[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
             try
             {
                 object r = m.Invoke(target, args);

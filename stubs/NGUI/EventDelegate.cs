@@ -12,11 +12,8 @@ public class EventDelegate
 	public string methodName;
 	Callback mCallback;
 
-	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
-
-	public Callback callback { get { return mCallback; } }
 
 	/// <summary>
 	/// Calls the callback, or the target's method (private ones too). Returns whether a call was made.

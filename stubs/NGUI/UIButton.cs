@@ -1,10 +1,8 @@
-// Stand-in for NGUI's UIButton: enabled flag and a sprite per state, shown on the UISprite of the
-// same object (the normal sprite is the sprite's name at first use).
+// Stand-in for NGUI's UIButton: enabled flag and the normal and pressed sprites, shown on the UISprite
+// of the same object (the normal sprite is the sprite's name at first use).
 public class UIButton : UIButtonColor
 {
-	public string hoverSprite;
 	public string pressedSprite;
-	public string disabledSprite;
 
 	string mNormalSprite;
 	bool mIsEnabled = true;
@@ -37,7 +35,7 @@ public class UIButton : UIButtonColor
 	{
 		string normal = normalSprite;
 		base.SetState(state);
-		string sp = state == State.Hover ? hoverSprite : state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
+		string sp = state == State.Pressed ? pressedSprite : null;
 		SetSprite(string.IsNullOrEmpty(sp) ? normal : sp);
 	}
 

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public void Call(string methodName, params object[] args) { Print(methodName, args); }
 
@@ -26,8 +26,6 @@ namespace UnityEngine
         public FieldType GetStatic<FieldType>(string fieldName) { return (FieldType)(object)new AndroidJavaObject(); }
 
         static void Print(string methodName, object[] args) { Console.WriteLine("[phone] " + methodName + (args.Length > 0 ? " " + string.Join(" ", Array.ConvertAll(args, a => "" + a)) : "")); }
-
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

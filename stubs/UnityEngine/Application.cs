@@ -87,7 +87,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get; internal set; }
     }
 
     public sealed class Resources
@@ -101,8 +100,7 @@ namespace UnityEngine
             if (Directory.Exists(Path.GetDirectoryName(full)) && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)))
                 foreach (string f in Directory.GetFiles(Path.GetDirectoryName(full), Path.GetFileName(full) + ".*"))
                 {
-                    byte[] b = File.ReadAllBytes(f);
-                    return new TextAsset { objName = path, bytes = b, text = System.Text.Encoding.UTF8.GetString(b) };
+                    return new TextAsset { objName = path, text = System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(f)) };
                 }
             if (systemTypeInstance == typeof(Object)) return null;
             if (systemTypeInstance == typeof(GameObject)) return EngineHost.MakePrefab(new GameObject(Path.GetFileName(path)));
@@ -111,7 +109,6 @@ namespace UnityEngine
             return o;
         }
 
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }

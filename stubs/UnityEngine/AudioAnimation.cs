@@ -1,5 +1,4 @@
 // Stands in for the engine (Unity 4): audio, animation and particles; they keep their flags, nothing is heard or drawn.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,14 +16,13 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        internal string name;
         internal float start = -1f;
         public float length { get; internal set; }
         public float speed { get; set; }
     }
 
     // A clip plays for its length (scaled by its speed) from Play/CrossFade; a clip without a length never plays.
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         public string clipName;
         Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
@@ -34,7 +32,7 @@ namespace UnityEngine
             get
             {
                 AnimationState s;
-                if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState { name = name, speed = 1f };
+                if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState { speed = 1f };
                 return s;
             }
         }
@@ -62,15 +60,13 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { foreach (string n in states.Keys) if (IsPlaying(n)) return true; return false; } }
-        public IEnumerator GetEnumerator() { return new List<AnimationState>(states.Values).GetEnumerator(); }
     }
 
     public sealed class ParticleSystem : Component
     {
         public Color startColor;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -43,7 +42,7 @@ namespace UnityEngine
                     float d = -b - (float)System.Math.Sqrt(disc);
                     if (d < 0f || d > best) continue;
                     best = d;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c };
+                    hitInfo = new RaycastHit { point = ray.GetPoint(d), collider = c };
                 }
             }
             return hitInfo.collider != null;

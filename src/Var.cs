@@ -94,8 +94,6 @@ public class Var
 
     public const int ACHIEVEMENT_TYPE_RING10 = 8;
 
-    public const int PLAYER_TYPE_ME = 0;
-
     public const int ACHIEVEMENT_TYPE_RING11 = 9;
 
     public const int ACHIEVEMENT_TYPE_RING8 = 6;
@@ -223,6 +221,8 @@ public class Var
     public const int MAX_SCENE_COUNT = 5;
 
     public const int MAX_VS_LEVEL_COUNT = 5;
+
+    public const int PLAYER_TYPE_ME = 0;
 
     public const int PVP_LEAVE_AFTER_GAME = 2;
 

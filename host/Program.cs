@@ -91,9 +91,9 @@ public static class HostProgram
 		case "touch":
 			touching = true;
 			touchPos = new Vector2(float.Parse(a[1]), float.Parse(a[2]));
-			SetTouch(TouchPhase.Began, default(Vector2));
+			SetTouch(TouchPhase.Began);
 			Frames(1);
-			SetTouch(TouchPhase.Stationary, default(Vector2));
+			SetTouch(TouchPhase.Stationary);
 			break;
 		case "drag":
 			if (!touching)
@@ -104,16 +104,15 @@ public static class HostProgram
 			Vector2 from = touchPos, step = new Vector2(float.Parse(a[1]), float.Parse(a[2])) - from;
 			for (int i = 1; i <= 5; i++)
 			{
-				Vector2 last = touchPos;
 				touchPos = new Vector2(from.x + step.x * i / 5f, from.y + step.y * i / 5f);
-				SetTouch(TouchPhase.Moved, touchPos - last);
+				SetTouch(TouchPhase.Moved);
 				Frames(1);
 			}
-			SetTouch(TouchPhase.Stationary, default(Vector2));
+			SetTouch(TouchPhase.Stationary);
 			break;
 		case "release":
 			touching = false;
-			SetTouch(TouchPhase.Ended, default(Vector2));
+			SetTouch(TouchPhase.Ended);
 			Frames(1);
 			Input.hostTouches.Clear();
 			break;
@@ -177,10 +176,10 @@ public static class HostProgram
 		}
 	}
 
-	private static void SetTouch(TouchPhase phase, Vector2 delta)
+	private static void SetTouch(TouchPhase phase)
 	{
 		Input.hostTouches.Clear();
-		Input.hostTouches.Add(new Touch(0, touchPos, delta, phase));
+		Input.hostTouches.Add(new Touch(0, touchPos, phase));
 		Input.hostMouseButtons[0] = phase != TouchPhase.Ended;
 		Input.hostMousePosition = new Vector3(touchPos.x, touchPos.y, 0f);
 	}

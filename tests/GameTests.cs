@@ -206,6 +206,8 @@ public class GameTests
 	{
 		Stage(0);
 		Run("wait 2");
+		// The camera's image effect ran as the camera drew (its material is made on first use).
+		Assert.NotNull(typeof(ImageEffectBase).GetField("m", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Camera.main.GetComponent<ColorCorrectionEffect>()));
 		Aim(TargetPos);
 		Fire(1.2f, 0.1f);
 		UITexture photo = Session.Find("game/ui/photo").GetComponent<UITexture>();

@@ -27,13 +27,12 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase) : this()
+        public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
         {
-            this.fingerId = fingerId; this.position = position; this.deltaPosition = deltaPosition; this.phase = phase;
+            this.fingerId = fingerId; this.position = position; this.phase = phase;
         }
         public int fingerId { get; private set; }
         public Vector2 position { get; private set; }
-        public Vector2 deltaPosition { get; private set; }
         public TouchPhase phase { get; private set; }
     }
 

@@ -30,7 +30,7 @@ public class MatchTests : OnlineTests
 		Run("wait 0.2");
 	}
 
-	/// <summary>Plays until `done`: on each of my turns aims (touch, drag, release) and fires.</summary>
+	/// <summary>Plays until `done`: on each of my turns aims at the target and fires.</summary>
 	static void Play(Func<bool> done, Action<int, bool> turnStarted = null)
 	{
 		int round = -1;
@@ -38,9 +38,32 @@ public class MatchTests : OnlineTests
 		{
 			if (GameVar.roundIndex != round && !Over()) { round = GameVar.roundIndex; if (turnStarted != null) turnStarted(round, GameVar.isMyTurn); }
 			if (GameVar.isMyTurn && GameController.Instance().IsInState(GameState.Idle) && !Over())
-				Run("touch 400 240", "drag 410 250", "release", "click game/ui/BtFire");
+			{
+				Aim();
+				Run("click game/ui/BtFire");
+			}
 			return done();
 		}, 200), "match stalled at turn " + GameVar.roundIndex);
+	}
+
+	/// <summary>Aims as a player does: holds the touch pushed until the sight is on the target, upwind by the wind's drift.</summary>
+	static void Aim()
+	{
+		float drift = Math.Max(0f, Math.Abs(GameVar.airSpeed) - Var.arrowStability[GameVar.GetArrowIndex()]) * 0.061f * Math.Sign(GameVar.airSpeed);
+		Vector3 aim = Session.Find("game/target").transform.position + new Vector3(drift, 0f, 0f);
+		Func<Vector3> off = () =>
+		{
+			Vector3 d = Camera.main.WorldToScreenPoint(aim) - UICamera.mainCamera.WorldToScreenPoint(Session.Find("game/ui/aim/focus").transform.position);
+			return new Vector3(d.x, d.y, 0f);
+		};
+		Run("touch 400 240", "frames 1");
+		for (int i = 0; i < 60 && off().magnitude > 0.3f; i++)
+		{
+			Vector3 d = off() * 4f;
+			d = d * Math.Min(1f, 250f / d.magnitude);
+			Run("drag " + (int)(400 + d.x) + " " + (int)(240 + d.y));
+		}
+		Run("drag 400 240", "release");
 	}
 
 	static int Cell(int row, int i) { return int.Parse(Session.Text("game/ui/vsOnline/scoreboard/" + (row == 0 ? "boardMe" : "boardOppo") + "/score" + i)); }
@@ -78,17 +101,31 @@ public class MatchTests : OnlineTests
 			for (int i = 0; i < Var.SCORE_COUNT; i++) { Assert.InRange(Cell(j, i), 0, 12); total[j] += Cell(j, i); }
 			Assert.Equal("" + total[j], Session.Text("game/ui/vsOnline/scoreboard/" + (j == 0 ? "boardMe" : "boardOppo") + "/totalScore"));
 		}
-		int result = total[0] > total[1] ? Var.PVP_RESULT_WIN : total[0] < total[1] ? Var.PVP_RESULT_LOSE : Var.PVP_RESULT_DRAW;
-		Assert.Equal(result, GameVar.gameResult);
-		Assert.Equal(new[] { "", "WIN", "LOSE", "DRAW" }[result], Session.Text("game/ui/gameOver/result"));
-		Assert.Equal(4900 + new[] { 0, 180, 0, 100 }[result], GameVar.GetUserCoins());
-		Assert.Equal(new[] { 0, 30, 10, 15 }[result], ItemManager.Instance().GetPlayer(0).exp_total);
-		// Rematch: the robot refuses after it won (the button goes off), else a new match starts and pays again.
-		Run("click game/ui/gameOver/BtRematch");
-		if (result == Var.PVP_RESULT_LOSE)
-			Assert.True(Until(() => !Session.Find("game/ui/gameOver/BtRematch").GetComponent<UIButton>().isEnabled));
-		else
-			Assert.True(Until(() => !Over() && GameVar.GetUserCoins() == 4800 + new[] { 0, 180, 0, 100 }[result]), "no rematch");
+		// Aimed at the target upwind, my arrows outscore the robot's.
+		Assert.True(total[0] > total[1], "lost " + total[0] + " to " + total[1]);
+		Assert.Equal(Var.PVP_RESULT_WIN, GameVar.gameResult);
+		Assert.Equal("WIN", Session.Text("game/ui/gameOver/result"));
+		Assert.Equal(4900 + 180, GameVar.GetUserCoins());
+		Assert.Equal(30, ItemManager.Instance().GetPlayer(0).exp_total);
+		// The robot that lost asks for a rematch; accepting it starts a new match, which pays its fee again.
+		Assert.True(Until(() => On("game/ui/rematch")), "no rematch request");
+		Run("click game/ui/rematch/BtAccept");
+		Assert.True(Until(() => GameVar.GetUserCoins() == 4800 + 180 && Application.loadedLevel == 3 && GameObject.Find("game") != null, 40), "no rematch");
+		Run("wait 0.2");
+		Assert.False(Over());
+	}
+
+	[Fact]
+	public void Rematch_RefusingTheOpponentsRequestHidesItAndTheServersRejectEndsRematches()
+	{
+		Begin(5000);
+		ToGame();
+		Play(Over);
+		Assert.True(Until(() => On("game/ui/rematch")), "no rematch request");
+		Run("click game/ui/rematch/BtRefuse");
+		Assert.False(On("game/ui/rematch"));
+		Assert.True(Until(() => !Session.Find("game/ui/gameOver/BtRematch").GetComponent<UIButton>().isEnabled));
+		Assert.Equal(4900 + 180, GameVar.GetUserCoins());
 	}
 
 	[Fact]

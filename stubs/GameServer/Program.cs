@@ -211,7 +211,7 @@ class Program
 			bool wants = api == 7 || CCAcceptRequest.ParseFrom(body).IsAccept;
 			if (m != null && m.over && wants && m.lastResult != LOSE && me.coin >= m.fee)
 				StartMatch(c, me, m.robot, m.contest);
-			else if (api == 7)
+			else
 				c.Send(108, null);
 		}
 		else if (api == 3 && c.match != null && !c.match.over)
@@ -300,6 +300,8 @@ class Program
 		CCPlayer before = EndMatch(c, me, result);
 		c.Send(105, CCWinResponse.CreateBuilder().SetStatus(Ok(true)).SetPlayer(before).SetCoinAdd(Coins(m, result))
 			.SetExprAdd(Exp(result)).SetGameResult(result).SetScoreA(Scores(m, 0)).SetScoreB(Scores(m, 1)).Build());
+		if (result == WIN)
+			c.Send(107, CCReMatchResponse.CreateBuilder().SetStatus(Ok(true)).SetUserId(m.robot.id).Build());
 	}
 
 	static int Coins(Match m, int result) { return result == WIN ? m.reward : result == DRAW ? m.fee : 0; }

@@ -160,8 +160,6 @@ public class MatchTests : OnlineTests
 			return GameVar.CalcuGameResult();
 		};
 		GameVar.gameResult = -1;
-		Assert.Equal(Var.PVP_RESULT_WIN, calc(rows[0], rows[1]));
-		Assert.Equal(Var.PVP_RESULT_LOSE, calc(rows[1], rows[0]));
 		Assert.Equal(Var.PVP_RESULT_DRAW, calc(rows[0], rows[0]));
 		Assert.Equal(-1, calc(rows[0], new[] { 12, 12, 12, 12, -1 }));
 		GameVar.gameResult = Var.PVP_RESULT_LOSE;

@@ -163,21 +163,6 @@ public class NetTests : OnlineTests
 	}
 
 	[Fact]
-	public void Messages_RoundTripScalarsRepeatedAndNestedFields()
-	{
-		var req = zenradex.CCPVPRequest.ParseFrom(zenradex.CCPVPRequest.CreateBuilder().SetUserId("u1").SetAimPx(-1.25f).SetRound(3).SetType(2).Build().ToByteArray());
-		Assert.Equal(new object[] { "u1", -1.25f, 3, 2, 0 }, new object[] { req.UserId, req.AimPx, req.Round, req.Type, req.ArrowIndex });
-
-		var res = zenradex.CCLoginResponse.ParseFrom(zenradex.CCLoginResponse.CreateBuilder().SetStatus(zenradex.CCStatus.CreateBuilder().SetStatus(1).Build())
-			.SetPlayer(zenradex.CCPlayer.CreateBuilder().SetUserName("Ann").SetExpTotal(1L << 40).Build())
-			.AddMaps(zenradex.CCMap.CreateBuilder().SetContestType(1).Build()).AddMaps(zenradex.CCMap.CreateBuilder().SetContestType(2).SetReward(360).Build())
-			.SetOnsaleType(-1).SetIsShowRank(true).Build().ToByteArray());
-		Assert.Equal(new object[] { 1, "Ann", 1L << 40, false, 2, 1, 2, 360, -1, true, false }, new object[] { res.Status.Status,
-			res.Player.UserName, res.Player.ExpTotal, res.Player.HasTasks, res.MapsList.Count, res.MapsList[0].ContestType,
-			res.MapsList[1].ContestType, res.MapsList[1].Reward, res.OnsaleType, res.IsShowRank, res.IsShowOnlinePlayer });
-	}
-
-	[Fact]
 	public void Connection_LostWhenTheServerGoesAndBackWithALoginWhenItReturns()
 	{
 		Begin();

@@ -52,10 +52,12 @@ public class NetTests : OnlineTests
 		Assert.InRange(GameVar.GetOnSaleBowIndex(), 1, 5);
 		Assert.InRange(GameVar.GetTimeOnSaleLeft(), 1, 86400);
 		Assert.Contains("queue:  23 ", Run("wait 31"));
-		Assert.True(Until(() => Seen("thread received api: 123")));
 		Assert.Equal(1, Count("queue:  23 "));
 		Run("wait 30");
 		Assert.Equal(2, Count("queue:  23 "));
+		// Each answer restarts the wait for one (unanswered, it would be 30 s and more by now, and drop the connection at 45 s).
+		FieldInfo waited = typeof(NetManager).GetField("time_heart_beat_response_last", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True(Until(() => (float)waited.GetValue(NetManager.Instance()) < 5f), "no heartbeat answer");
 	}
 
 	[Fact]
@@ -83,7 +85,6 @@ public class NetTests : OnlineTests
 
 		Run("click vsOnline/profile/head");
 		Assert.Contains("queue:  13 ", Run("click vsOnline/profile/buttonConfirm"));
-		Assert.True(Until(() => Seen("thread received api: 113")));
 		Assert.Equal(1, ItemManager.Instance().GetIconIndex(0));
 		Assert.False(Session.Find("vsOnline/profile/buttonConfirm").activeSelf);
 
@@ -166,10 +167,12 @@ public class NetTests : OnlineTests
 	public void Connection_LostWhenTheServerGoesAndBackWithALoginWhenItReturns()
 	{
 		Begin();
+		zenradex.CCMap map = ItemManager.Instance().GetMap(1);
 		server.Dispose();
 		Assert.True(Until(() => !NetConnect.Instance().GetStatus()));
 		server = new Server();
-		Assert.True(Until(() => NetConnect.Instance().GetStatus() && Count("thread received api: 101") == 2), "no reconnect");
+		// The login answer after the reconnect brings the maps again.
+		Assert.True(Until(() => NetConnect.Instance().GetStatus() && ItemManager.Instance().GetMap(1) != map), "no reconnect");
 	}
 
 	[Fact]

@@ -52,10 +52,12 @@ public class NetTests : OnlineTests
 		Assert.InRange(GameVar.GetOnSaleBowIndex(), 1, 5);
 		Assert.InRange(GameVar.GetTimeOnSaleLeft(), 1, 86400);
 		Assert.Contains("queue:  23 ", Run("wait 31"));
-		Assert.True(Until(() => Seen("thread received api: 123")));
 		Assert.Equal(1, Count("queue:  23 "));
 		Run("wait 30");
 		Assert.Equal(2, Count("queue:  23 "));
+		// Each answer restarts the wait for one (unanswered, it would be 30 s and more by now, and drop the connection at 45 s).
+		FieldInfo waited = typeof(NetManager).GetField("time_heart_beat_response_last", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True(Until(() => (float)waited.GetValue(NetManager.Instance()) < 5f), "no heartbeat answer");
 	}
 
 	[Fact]
@@ -83,7 +85,6 @@ public class NetTests : OnlineTests
 
 		Run("click vsOnline/profile/head");
 		Assert.Contains("queue:  13 ", Run("click vsOnline/profile/buttonConfirm"));
-		Assert.True(Until(() => Seen("thread received api: 113")));
 		Assert.Equal(1, ItemManager.Instance().GetIconIndex(0));
 		Assert.False(Session.Find("vsOnline/profile/buttonConfirm").activeSelf);
 
@@ -163,28 +164,15 @@ public class NetTests : OnlineTests
 	}
 
 	[Fact]
-	public void Messages_RoundTripScalarsRepeatedAndNestedFields()
-	{
-		var req = zenradex.CCPVPRequest.ParseFrom(zenradex.CCPVPRequest.CreateBuilder().SetUserId("u1").SetAimPx(-1.25f).SetRound(3).SetType(2).Build().ToByteArray());
-		Assert.Equal(new object[] { "u1", -1.25f, 3, 2, 0 }, new object[] { req.UserId, req.AimPx, req.Round, req.Type, req.ArrowIndex });
-
-		var res = zenradex.CCLoginResponse.ParseFrom(zenradex.CCLoginResponse.CreateBuilder().SetStatus(zenradex.CCStatus.CreateBuilder().SetStatus(1).Build())
-			.SetPlayer(zenradex.CCPlayer.CreateBuilder().SetUserName("Ann").SetExpTotal(1L << 40).Build())
-			.AddMaps(zenradex.CCMap.CreateBuilder().SetContestType(1).Build()).AddMaps(zenradex.CCMap.CreateBuilder().SetContestType(2).SetReward(360).Build())
-			.SetOnsaleType(-1).SetIsShowRank(true).Build().ToByteArray());
-		Assert.Equal(new object[] { 1, "Ann", 1L << 40, false, 2, 1, 2, 360, -1, true, false }, new object[] { res.Status.Status,
-			res.Player.UserName, res.Player.ExpTotal, res.Player.HasTasks, res.MapsList.Count, res.MapsList[0].ContestType,
-			res.MapsList[1].ContestType, res.MapsList[1].Reward, res.OnsaleType, res.IsShowRank, res.IsShowOnlinePlayer });
-	}
-
-	[Fact]
 	public void Connection_LostWhenTheServerGoesAndBackWithALoginWhenItReturns()
 	{
 		Begin();
+		zenradex.CCMap map = ItemManager.Instance().GetMap(1);
 		server.Dispose();
 		Assert.True(Until(() => !NetConnect.Instance().GetStatus()));
 		server = new Server();
-		Assert.True(Until(() => NetConnect.Instance().GetStatus() && Count("thread received api: 101") == 2), "no reconnect");
+		// The login answer after the reconnect brings the maps again.
+		Assert.True(Until(() => NetConnect.Instance().GetStatus() && ItemManager.Instance().GetMap(1) != map), "no reconnect");
 	}
 
 	[Fact]

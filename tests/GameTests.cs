@@ -35,31 +35,16 @@ public class GameTests
 		Run("wait 0.3");
 	}
 
-	/// <summary>Screen offset from the sight to a world point.</summary>
-	static Vector3 Off(Vector3 world)
-	{
-		Vector3 d = Camera.main.WorldToScreenPoint(world) - UICamera.mainCamera.WorldToScreenPoint(Session.Find("game/ui/aim/focus").transform.position);
-		return new Vector3(d.x, d.y, 0f);
-	}
-
-	/// <summary>Aims as a player does: holds the touch pushed toward the point until the sight is on it.</summary>
 	static void Aim(Vector3 world)
 	{
-		Run("touch 400 240", "frames 1");
-		for (int i = 0; i < 60 && Off(world).magnitude > 2f; i++)
-		{
-			Vector3 d = Off(world) * 4f;
-			d = d * Math.Min(1f, 250f / d.magnitude);
-			Run("drag " + (int)(400 + d.x) + " " + (int)(240 + d.y));
-		}
-		Run("drag 400 240", "release");
+		output += Session.Aim(world, 2f);
 	}
 
 	/// <summary>The balloon or bottle nearest the sight.</summary>
 	static Transform Nearest(Transform list)
 	{
 		Transform best = list.GetChild(0);
-		foreach (Transform t in list) if (Off(t.position).magnitude < Off(best.position).magnitude) best = t;
+		foreach (Transform t in list) if (Session.Off(t.position).magnitude < Session.Off(best.position).magnitude) best = t;
 		return best;
 	}
 

@@ -50,20 +50,7 @@ public class MatchTests : OnlineTests
 	static void Aim()
 	{
 		float drift = Math.Max(0f, Math.Abs(GameVar.airSpeed) - Var.arrowStability[GameVar.GetArrowIndex()]) * 0.061f * Math.Sign(GameVar.airSpeed);
-		Vector3 aim = Session.Find("game/target").transform.position + new Vector3(drift, 0f, 0f);
-		Func<Vector3> off = () =>
-		{
-			Vector3 d = Camera.main.WorldToScreenPoint(aim) - UICamera.mainCamera.WorldToScreenPoint(Session.Find("game/ui/aim/focus").transform.position);
-			return new Vector3(d.x, d.y, 0f);
-		};
-		Run("touch 400 240", "frames 1");
-		for (int i = 0; i < 60 && off().magnitude > 0.3f; i++)
-		{
-			Vector3 d = off() * 4f;
-			d = d * Math.Min(1f, 250f / d.magnitude);
-			Run("drag " + (int)(400 + d.x) + " " + (int)(240 + d.y));
-		}
-		Run("drag 400 240", "release");
+		sync.Write(Session.Aim(Session.Find("game/target").transform.position + new Vector3(drift, 0f, 0f), 0.3f));
 	}
 
 	static int Cell(int row, int i) { return int.Parse(Session.Text("game/ui/vsOnline/scoreboard/" + (row == 0 ? "boardMe" : "boardOppo") + "/score" + i)); }

@@ -70,6 +70,27 @@ public static class Session
 		return Find(path).GetComponent<UILabel>().text;
 	}
 
+	/// <summary>Screen offset from the sight to a world point.</summary>
+	public static Vector3 Off(Vector3 world)
+	{
+		Vector3 d = Camera.main.WorldToScreenPoint(world) - UICamera.mainCamera.WorldToScreenPoint(Find("game/ui/aim/focus").transform.position);
+		return new Vector3(d.x, d.y, 0f);
+	}
+
+	/// <summary>Aims as a player does: holds the touch pushed toward the point until the sight is within
+	/// `pixels` of it. Returns what the commands printed.</summary>
+	public static string Aim(Vector3 world, float pixels)
+	{
+		string output = Run("touch 400 240", "frames 1");
+		for (int i = 0; i < 60 && Off(world).magnitude > pixels; i++)
+		{
+			Vector3 d = Off(world) * 4f;
+			d = d * Math.Min(1f, 250f / d.magnitude);
+			output += Run("drag " + (int)(400 + d.x) + " " + (int)(240 + d.y));
+		}
+		return output + Run("drag 400 240", "release");
+	}
+
 	/// <summary>Waits (in game frames) until the condition holds; false when it never did.</summary>
 	public static bool WaitFor(Func<bool> condition, float seconds = 10f)
 	{

@@ -79,6 +79,8 @@ public class MatchTests : OnlineTests
 		ToGame();
 		int[] replayed = { -1, -1, -1, -1, -1 };
 		Play(Over, (r, mine) => { for (int i = 0; i < 5; i++) replayed[i] = GameVar.scoreArray[1, i]; });
+		// The game-over panel may open on my own count before the server's result (api 105) has paid.
+		Assert.True(Until(() => GameVar.GetUserCoins() != 4900), "no result from the server");
 		Run("wait 0.5");
 		// The opponent's shots replayed here scored (within a ring: the scene's rings are spheres) what the server scored.
 		for (int i = 0; i < 5; i++) Assert.True(replayed[i] < 0 || Math.Abs(replayed[i] - Cell(1, i)) <= 2, "opponent's arrow " + i + ": " + replayed[i] + " vs " + Cell(1, i));

@@ -27,7 +27,7 @@ public class ArrowAuto : MonoBehaviour
 		this.startPos = startPos;
 		this.endPos = endPos;
 		base.enabled = true;
-		base.transform.rotation = Quaternion.LookRotation(startPos, endPos);
+		base.transform.rotation = Quaternion.LookRotation(endPos - startPos);
 		this.interpolator = Interpolator.CREATE(Interpolator.EaseType.Linear, 0f, 1f, duration);
 		this.isOffsetSet = false;
 	}

@@ -29,9 +29,9 @@ public class ArrowTypeChanger : MonoBehaviour
 		}
 		else
 		{
-			// Outside the game an out-of-range or unchanged index falls back to 0, e.g. 5 with
-			// three prefabs gives 0.
-			if (arrowIndex < 0 || arrowIndex >= this.arrows.Length || arrowIndex == this.arrowIndex || this.arrowDefault == null)
+			// Outside the game an out-of-range index falls back to 0, e.g. 5 with three prefabs
+			// gives 0; an unchanged one is applied again.
+			if (arrowIndex < 0 || arrowIndex >= this.arrows.Length || this.arrowDefault == null)
 			{
 				arrowIndex = 0;
 			}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 public class DailyBonusManager : MonoBehaviour, OnButtonClickListener
 {
     int bonusIndex;
@@ -58,7 +59,7 @@ public class DailyBonusManager : MonoBehaviour, OnButtonClickListener
 
     public DateTime GetLastDateTime()
     {
-        DateTime dt =DateTime.Parse(PlayerPrefs.GetString("LastReceiveTime", InitDateTime().ToString()));
+        DateTime dt =DateTime.Parse(PlayerPrefs.GetString("LastReceiveTime", InitDateTime().ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         return dt;
 
     }
@@ -84,10 +85,10 @@ public class DailyBonusManager : MonoBehaviour, OnButtonClickListener
 
     public void SaveReceiveState(int receiveday)
     {
-        PlayerPrefs.SetString("LastReceiveTime", GetToday().ToString());
+        PlayerPrefs.SetString("LastReceiveTime", GetToday().ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.SetInt("CanreceiveDays", receiveday);
 
-        if (receiveday >= 0 && receiveday < 7)
+        if (receiveday >= 0 && receiveday < 6)
         {
             PlayerPrefs.SetInt(receiveday + "CanGet", 0);
             PlayerPrefs.SetInt(receiveday + 1 + "CanGet", 1);
@@ -102,7 +103,7 @@ public class DailyBonusManager : MonoBehaviour, OnButtonClickListener
 
     public bool CurrentDayCanGet(int  current)
     {
-        if (PlayerPrefs.GetInt(current + "CanGet", 1) == 1)
+        if (PlayerPrefs.GetInt(current + "CanGet", 1) != 1)
         {
             return false;
         }

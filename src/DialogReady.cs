@@ -55,7 +55,7 @@ public class DialogReady : MonoBehaviour,OnButtonClickListener {
 				levelScene.SelectLevelSmall(LevelIndex);
 				PlayerPrefs.SetInt ("FIRST_OPENGIFT",1);
 			}
-			
+			tutorial = false;
 			break;
 		case 1:
 			openGift();

@@ -24,8 +24,8 @@ public class DialogTweener : MonoBehaviour {
 	{
 		for (int i = 0; i < dismissActions.Length; i++) {
 			
-			if (showActions[i] is TweenScale) {
-				TweenScale sc = showActions[i] as TweenScale;
+			if (dismissActions[i] is TweenScale) {
+				TweenScale sc = dismissActions[i] as TweenScale;
 				sc.from.Set (0.9f, 0.9f, 0.9f);
 				sc.to.Set (1f, 1f, 1f); 
 				sc.duration = Var.DIALOG_DISMISS_DURATION;

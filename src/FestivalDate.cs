@@ -31,8 +31,7 @@ public class FestivalDate : IComparable
                 
 		// 둘 다 축제중이거나 둘 다 아니라면 index 값에 따라 이르게 배포되는 것을 상위로 올림. 
 		if ( is_festival || b.is_festival == false )  
-			if (index < b.index)
-				return -1;
+			return index.CompareTo(b.index);
 			     
 	    return 1;
 	}

@@ -3,24 +3,24 @@ using UnityEngine;
 public class LoopAnimation : MonoBehaviour
 {
     /// <summary>
-    /// These names are static, so every LoopAnimation shares the names set by the last call.
+    /// The clips of this object, set by SetAnimationNames.
     /// </summary>
-    private static string animationStart;
-    private static string animationName;
+    private string animationStart;
+    private string animationName;
 
     public void SetAnimationNames(string animationStart, string animationLoop)
     {
-        LoopAnimation.animationStart = animationStart;
-        LoopAnimation.animationName = animationLoop;
+        this.animationStart = animationStart;
+        this.animationName = animationLoop;
         this.animation.Play(animationStart);
     }
 
     private void Update()
     {
         // Once the start clip stops, it crossfades to the loop clip.
-        if (LoopAnimation.animationStart != null && !this.animation.IsPlaying(LoopAnimation.animationStart))
+        if (this.animationStart != null && !this.animation.IsPlaying(this.animationStart))
         {
-            this.animation.CrossFade(LoopAnimation.animationName);
+            this.animation.CrossFade(this.animationName);
         }
     }	
 }

@@ -66,8 +66,9 @@ public class PhotographObj : MonoBehaviour {
 
         // Restores rendering to the screen.
         RenderTexture.active = null;
+        camera.targetTexture = null;
         rt.DiscardContents();
-        rt.Release();
+        RenderTexture.ReleaseTemporary(rt);
 
         return image;
     }

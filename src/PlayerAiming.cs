@@ -693,7 +693,7 @@ public class PlayerAiming : MonoBehaviour {
         if (use)
         {
             equipBowIndex = GameVar.GetBowEquipIndex() + 1;
-            float r = equipBowIndex + 1 >= 7 ? 1.5f : Var.bowAimSpeedRatio[equipBowIndex + 1];
+            float r = equipBowIndex >= 7 ? 1.5f : Var.bowAimSpeedRatio[equipBowIndex];
             aimTargetSpeed = r * 10f;
         }
     }
@@ -1161,7 +1161,7 @@ public class PlayerAiming : MonoBehaviour {
                 {
                     spriteTimeCountingDownVs_add.gameObject.SetActive(false);
                     spriteTimeCountingDownVs.transform.parent.gameObject.SetActive(true);
-                    spriteTimeCountingDown.fillAmount = _time / TIME_TOTAL;
+                    spriteTimeCountingDownVs.fillAmount = _time / TIME_TOTAL;
                     if (_time < 1.0f)
                     {
                         textTimeCountingDownVs.text = '0' + string.Format("{0:#.0}", _time);
@@ -1243,6 +1243,8 @@ public class PlayerAiming : MonoBehaviour {
     }
 
     private float online_angle_move_time = 0f;
+    // When the opponent's replayed shot goes off, drawn once as its touching starts.
+    private float online_fire_time = 3f;
 
     private void Update()
     {
@@ -1293,6 +1295,7 @@ public class PlayerAiming : MonoBehaviour {
                 {
                     // 转到一定时间之后自动结束 =。=
                     online_angle_move_time = 0;
+                    online_fire_time = Random.Range(3f, TIME_TOTAL);
                     gameController.ChangeState(GameState.Touching);
                 }
                 else
@@ -1332,12 +1335,11 @@ public class PlayerAiming : MonoBehaviour {
                 IdleAimVelocity(0.5f);
                 UpdateArrowDirection(1f);
                 
-                float _rnd = Random.Range(3f, TIME_TOTAL);
                 if (timer > TIME_TOTAL && (GameVar.gameMode != GameMode.VsOnline || gameController.IsMyTurn()))
                 {
                     StartFire();
                 }
-                else if (timer > _rnd && GameVar.gameMode == GameMode.VsOnline && !gameController.IsMyTurn())
+                else if (timer > online_fire_time && GameVar.gameMode == GameMode.VsOnline && !gameController.IsMyTurn())
                 {
                     StartFire();
                 }

@@ -6,6 +6,6 @@ public class Rotator : MonoBehaviour {
 	
 	public void Update () 
 	{
-		transform.localEulerAngles = new Vector3 (transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z + speed * Time.timeScale);
+		transform.localEulerAngles = new Vector3 (transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z + speed * Time.deltaTime);
 	}
 }

@@ -15,6 +15,8 @@ public class SceneManager : MonoBehaviour
 		else
 		{
 			GameObject.Destroy(this.gameObject);
+			// A later copy goes without its OnEnable.
+			enabled = false;
 		}
 		
 		scenePrefabs = VersionManage.Instance.ScenePres;
@@ -181,7 +183,7 @@ public class SceneManager : MonoBehaviour
 				}
 				else
 				{
-					sceneLighting.SetActiveRecursively(true);
+					sceneLighting.SetActiveRecursively(false);
 				}
 			}
 		}

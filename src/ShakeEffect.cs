@@ -61,6 +61,9 @@ public class ShakeEffect:MonoBehaviour
 	public void Shake()
 	{
 		// 初始化变量
+		// A shake still running first puts the object back where it started.
+		if (isShaking)
+			transform.position = originalPosition;
 		Init();
 		isShaking=true;
 	}

@@ -441,8 +441,7 @@ public class ShopScene : MonoBehaviour, OnButtonClickListener
 				particleGameObject.SetActiveRecursively(true);
 				uiBowContrainer.gameObject.SetActiveRecursively(true);
 				shopBowChanger.gameObject.SetActiveRecursively(true);
-				// Opening the bow tab always starts at the first bow.
-				ShowBow(0);
+				ShowBow(indexBow);
 			break;
 			case 1:
 				particleGameObject.SetActiveRecursively(true);

@@ -56,6 +56,9 @@ public class TargetSetPosition : MonoBehaviour {
 
 		}
 
+		// Every hole in use (or none at all): no new one.
+		if(listtemp.Count == 0)
+			return;
 		_idx = UnityEngine.Random.Range(0, listtemp.Count);
 		if(_idx >= listtemp.Count)
 			_idx = listtemp.Count - 1;
@@ -87,6 +90,7 @@ public class TargetSetPosition : MonoBehaviour {
             if (GameVar.vsOnlineData.Type == 0)
             {
                 this.moveOffsetX = GameVar.vsOnlineData.Posx;
+                this.startXX = 0;
                 this.transform.position = new Vector3(moveOffsetX, GameVar.vsOnlineData.Posy, targetPositionZ);
                 //静止的target
                 SetTargetDynamic(0);
@@ -94,6 +98,7 @@ public class TargetSetPosition : MonoBehaviour {
             else
             {
                 this.startXX = GameVar.vsOnlineData.Posx;
+                this.moveOffsetX = 0;
                 this.transform.position = new Vector3(startXX, GameVar.vsOnlineData.Posy, targetPositionZ);
                 //运动的target
                 SetTargetDynamic(1);
@@ -109,6 +114,7 @@ public class TargetSetPosition : MonoBehaviour {
         else if (GameVar.gameMode == GameMode.Reward)
         {
             this.moveOffsetX = 0;
+            this.startXX = 0;
             this.speedX = 0;
             //普通目标的固定位置
             this.transform.position = new Vector3(0, this.transform.position.y, GameVar.dataLevel.targetPosY);
@@ -118,6 +124,7 @@ public class TargetSetPosition : MonoBehaviour {
         else if (GameVar.gameMode == GameMode.Gift)
         {
             this.moveOffsetX = 0;
+            this.startXX = 0;
             this.speedX = 0;
             //普通目标的固定位置
             this.transform.position = new Vector3(0, this.transform.position.y, GameVar.dataLevel.targetPosY);
@@ -132,6 +139,7 @@ public class TargetSetPosition : MonoBehaviour {
             if (GameVar.dataLevel.targetType == 0)
             {
                 this.moveOffsetX = GameVar.dataLevel.targetPosX;
+                this.startXX = 0;
                 this.transform.position = new Vector3(moveOffsetX, this.transform.position.y, targetPositionZ);
                 //静止的target
                 SetTargetDynamic(0);
@@ -139,6 +147,7 @@ public class TargetSetPosition : MonoBehaviour {
             else
             {
                 this.startXX = GameVar.dataLevel.targetPosX;
+                this.moveOffsetX = 0;
                 this.transform.position = new Vector3(startXX, this.transform.position.y, targetPositionZ);
                 //运动的target
                 SetTargetDynamic(1);

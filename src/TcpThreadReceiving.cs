@@ -76,10 +76,8 @@ public class TcpThreadReceiving
 				
 				UnityEngine.Debug.Log("thread received api: " + api_id);
 				
-				if(api_id >=10000 || api_id<0)
-				{
-					continue;
-				}
+				// A message outside the accepted range is read to its end and dropped.
+				bool is_api_accepted = api_id < 10000 && api_id >= 0;
 				
 		        if (length > 0)
 		        {
@@ -98,11 +96,13 @@ public class TcpThreadReceiving
 					if(!is_running)
 						break;
 
-		            callback.onMessageReceived(api_id, data);
+		            if (is_api_accepted)
+		                callback.onMessageReceived(api_id, data);
 		        }
 		        else
 		        {
-		            callback.onMessageReceived(api_id, null);
+		            if (is_api_accepted)
+		                callback.onMessageReceived(api_id, null);
 		        }				
 			}
 			catch (System.Exception e)

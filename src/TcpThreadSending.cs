@@ -65,13 +65,16 @@ public class TcpThreadSending
                     if (tcp_client == null)
                     {
                         running = false;
+                        continue;
                     }
 					RequestMessage request = communication.request_queue.Dequeue();
 					if (request == null)
                     {
                         lock (lockx)
                         {
-                            Monitor.Wait(lockx);
+                            // A request queued (or a quit) since the dequeue has already pulsed: no wait then.
+                            if (running && communication.request_queue.Peek() == null)
+                                Monitor.Wait(lockx);
                         }
                     }
                     else

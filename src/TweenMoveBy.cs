@@ -22,7 +22,7 @@ public class TweenMoveBy : UITweener
 	void Awake ()
 	{
 		mRect = GetComponent<UIRect>();
-		from=transform.position;
+		from=value;
 	}
 
 	/// <summary>

@@ -9,6 +9,10 @@ public class Utils
 
 	public static string FormatIntToString(int value)
 	{
+		if (value < 0)
+		{
+			return "-" + FormatLongToString(-(long)value);
+		}
 		string empty = string.Empty;
 		if (value != 0)
 		{
@@ -38,6 +42,10 @@ public class Utils
 
 	public static string FormatLongToString(long value)
 	{
+		if (value < 0)
+		{
+			return "-" + FormatLongToString(-value);
+		}
 		string empty = string.Empty;
 		if (value != (long)0)
 		{

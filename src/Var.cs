@@ -325,7 +325,7 @@ public class Var
         Var.arrowStabilityMax = 5;
         Var.arrowStabilityProgress = new float[] { 0f, 0.2f, 0.4f, 0.6f, 0.7f, 0.8f, 0.9f, 1f, 0.9f, 1f };
         Var.bowAimSpeedRatio = new float[] { 1f, 1.1f, 1.2f, 1.3f, 1.4f, 1.5f, 1.6f, 1.6f };
-        Var.bowDistance = new int[] { 30, 40, 50, 55, 60, 60, 70, 80 };
+        Var.bowDistance = new int[] { 30, 40, 50, 55, 60, 70, 80 };
         Var.bowDistanceProgress = new float[] { 0.3f, 0.4f, 0.5f, 0.55f, 0.6f, 0.7f, 0.8f };
         Var.bowPrices = new int[] { 0, 2000, 12000, 25000, 40000, 80000, 80000 };
         Var.bowStability = new int[] { 1, 2, 3, 4, 5, 6, 6 };

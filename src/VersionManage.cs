@@ -28,7 +28,7 @@ public class VersionManage : MonoBehaviour {
 	void  Awake (){
 
         // Keeps the first instance across scene loads and destroys later duplicates.
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(this.gameObject);
         }

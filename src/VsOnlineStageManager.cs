@@ -59,7 +59,7 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
 		}
 	}
 
-	private const float TIME_MAX_MATCHING = 58000f;
+	private const float TIME_MAX_MATCHING = 58f;
 	private float timeCounting;
 	private int lastIndex = -1;
 	private int index;

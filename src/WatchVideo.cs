@@ -3,6 +3,7 @@
  * 
  * **/
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -114,14 +115,14 @@ public class WatchVideo : MonoBehaviour {
             string time = PlayerPrefs.GetString("nextBonusDate", "-");
             if (time.Equals("-"))
             {
-                time = DateTime.UtcNow.ToString();
+                time = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
                 PlayerPrefs.SetString("nextBonusDate", time);
             }
-            return DateTime.Parse(time);
+            return DateTime.Parse(time, CultureInfo.InvariantCulture);
         }
         set
         {
-            PlayerPrefs.SetString("nextBonusDate", value.ToString());
+            PlayerPrefs.SetString("nextBonusDate", value.ToString(CultureInfo.InvariantCulture));
         }
     }
 
@@ -139,7 +140,7 @@ public class WatchVideo : MonoBehaviour {
         {
             PlayerPrefs.SetInt("WATCHTIMES", 0);
             //关闭奖金
-            PlayerPrefs.SetString("LASTWATCHTIME", GetToday().ToString());
+            PlayerPrefs.SetString("LASTWATCHTIME", GetToday().ToString(CultureInfo.InvariantCulture));
             LastWatchTime = DateTime.UtcNow.AddMinutes(1440);
         }
         else
@@ -176,7 +177,7 @@ public class WatchVideo : MonoBehaviour {
     public DateTime GetLastDateTime()
     {
         // With no record, the default is two days before today's midnight, so the check passes.
-        return DateTime.Parse(PlayerPrefs.GetString("LASTWATCHTIME", WatchVideo.InitDateTime().ToString()));
+        return DateTime.Parse(PlayerPrefs.GetString("LASTWATCHTIME", WatchVideo.InitDateTime().ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
     }
 
     public static DateTime InitDateTime()

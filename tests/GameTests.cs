@@ -99,7 +99,7 @@ public class GameTests
 		Assert.Equal("7", Session.Text("game/ui/arrows"));
 		PlayerAiming aiming = Aiming;
 		Assert.True(aiming.HasEquipNavigator());
-		Assert.Equal(Var.bowAimSpeedRatio[2] * 10f, aiming.aimTargetSpeed);
+		Assert.Equal(Var.bowAimSpeedRatio[1] * 10f, aiming.aimTargetSpeed);
 		Aim(TargetPos + Vector3.right);
 		Assert.Equal("10", Fire(1.2f, 2.5f));
 		Assert.False(aiming.HasEquipNavigator() || aiming.HasEquipStabilizer());

@@ -89,7 +89,7 @@ namespace UnityEngine
         public int height { get; set; }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture { width = width, height = height }; }
         public void DiscardContents() { }
-        public void Release() { }
+        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public sealed class Graphics

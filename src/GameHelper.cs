@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -112,7 +113,7 @@ public class GameHelper
     {
         DateTime now = DateTime.Now;
         int year = (now.Year % 100) * 1000000;
-        FestivalDate christmas = new FestivalDate(0, year + 120100, year + 123123, int.Parse(now.ToString("yyMMddHH")));
+        FestivalDate christmas = new FestivalDate(0, year + 120100, year + 123123, int.Parse(now.ToString("yyMMddHH", CultureInfo.InvariantCulture)));
         return christmas.is_festival ? Festivals.Christmas : Festivals.None;
     }
 

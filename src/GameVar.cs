@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -256,12 +257,12 @@ public class GameVar
     /// </summary>
     public static void Setloginday()
     {
-        string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+        string today = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         string last = PlayerPrefs.GetString("LoginDate", string.Empty);
         int run = PlayerPrefs.GetInt("LoginRun", 0);
         if (last != today)
         {
-            run = (last == DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd")) ? run + 1 : 1;
+            run = (last == DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)) ? run + 1 : 1;
         }
         PlayerPrefs.SetString("LoginDate", today);
         PlayerPrefs.SetInt("LoginRun", run);

@@ -149,6 +149,10 @@ public class LevelSelectTests
 		Assert.Equal("EQUIPPED", Equip());
 		Session.Run("click shop/bows/buttonRight");
 		Assert.Equal("" + Var.bowPrices[1], Session.Text("shop/buttonBuy/coins"));
+		// The info text shown and hidden again keeps this bow, its price and its model on show.
+		Session.Run("click shop/buttonInfo", "click shop/buttonInfo");
+		Assert.Equal("" + Var.bowPrices[1], Session.Text("shop/buttonBuy/coins"));
+		Assert.Equal("bow1(Clone)", Session.Find("shopModels/bow").GetComponent<ArrowTypeChanger>().arrowDefault.name);
 		Session.Run("click shop/buttonBuy");
 		coins -= Var.bowPrices[1];
 		Assert.Equal(coins, GameVar.GetUserCoins());

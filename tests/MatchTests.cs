@@ -140,6 +140,26 @@ public class MatchTests : OnlineTests
 	}
 
 	[Fact]
+	public void Target_EachRoundStandsOrSweepsWhereTheServerPutsIt()
+	{
+		Begin(5000);
+		// The third stage (50 m, with moving targets) and a bow that reaches it.
+		PlayerPrefs.SetInt("BowEquip", 2);
+		Run("click menu/buttonVS", "wait 1", "click vsOnline/buttonRight", "wait 1", "click vsOnline/buttonRight", "wait 1", "click vsOnline/buttonPlay");
+		Assert.True(Until(() => Application.loadedLevel == 3 && GameObject.Find("game") != null, 40), "no match");
+		Play(() =>
+		{
+			zenradex.CCRoundData r = GameVar.vsOnlineData;
+			if (r != null && GameController.Instance().IsInState(GameState.Idle))
+			{
+				float x = Session.Find("game/target").transform.position.x;
+				Assert.True(Math.Abs(x - r.Posx) <= (r.Type == 0 ? 0.01f : 2.51f), "round " + GameVar.roundIndex + " type " + r.Type + ": target at " + x + ", placed at " + r.Posx);
+			}
+			return Over();
+		});
+	}
+
+	[Fact]
 	public void Result_ComesFromTheScoresOnceAllArrowsAreShotUnlessTheServerSentIt()
 	{
 		int[][] rows = { new[] { 10, 9, 8, 7, 6 }, new[] { 12, 9, 8, 7, 3 } };
@@ -171,6 +191,9 @@ public class MatchTests : OnlineTests
 		Assert.DoesNotContain("queue:  2 ", Run("click vsOnline/buttonPlay", "wait 0.5"));
 		Assert.True(On("levelScene/dialogWarning"));
 		Assert.Equal(5000, GameVar.GetUserCoins());
+		// The sixth bow (index 5) reaches this stage's 70 m.
+		PlayerPrefs.SetInt("BowEquip", 5);
+		Assert.Contains("queue:  2 ", Run("click vsOnline/buttonPlay", "wait 0.5"));
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -72,6 +73,20 @@ public class MenuTests
 		Start(() => { PlayerPrefs.SetString("LastReceiveTime", last); PlayerPrefs.SetInt("CanreceiveDays", 0); }, true);
 		Session.Run("wait 1.5");
 		Assert.False(Active("menu/dailyBonus"));
+
+		// The phone's locale changed since the claim (another date order and calendar): still claimed.
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+		try
+		{
+			Start(() => { PlayerPrefs.SetString("LastReceiveTime", last); PlayerPrefs.SetInt("CanreceiveDays", 0); PlayerPrefs.SetInt("UserCoins", 10); }, true);
+			Session.Run("wait 1.5", "click menu/buttonDailyBonus", "click menu/dailyBonus/day1", "click menu/dailyBonus/day2");
+			Assert.Equal(10, PlayerPrefs.GetInt("UserCoins", -1));
+		}
+		finally
+		{
+			Thread.CurrentThread.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

@@ -146,7 +146,8 @@ public class NetTests : OnlineTests
 			Assert.Equal(Be(12 + body.Length, 4).Concat(Be(18, 4)).Concat(Be(0x0102030405060708L, 8)).Concat(body), got);
 
 			byte[] answer = zenradex.CCPVPRankByIdResponse.CreateBuilder().SetUserId("you").SetRank(7).Build().ToByteArray();
-			s.Send(Be(4 + answer.Length, 4).Concat(Be(118, 4)).Concat(answer).Concat(Be(4, 4)).Concat(Be(123, 4)).ToArray());
+			// Between them a message outside the accepted api range, with a body: dropped, body and all.
+			s.Send(Be(4 + answer.Length, 4).Concat(Be(118, 4)).Concat(answer).Concat(Be(7, 4)).Concat(Be(10001, 4)).Concat(new byte[] { 1, 2, 3 }).Concat(Be(4, 4)).Concat(Be(123, 4)).ToArray());
 			ResponseMessage r = null;
 			Assert.True(Session.WaitFor(() => (r = NetConnect.Instance().On_Message()) != null));
 			Assert.Equal(118, r.api);

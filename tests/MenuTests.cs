@@ -18,6 +18,21 @@ public class MenuTests
 
 	static bool Playing(string path) { return Session.Find(path).GetComponent<AudioSource>().isPlaying; }
 
+	/// <summary>Runs the steps with the phone set to the Thai locale (day/month order, Buddhist-era years).</summary>
+	static void InThaiLocale(Action steps)
+	{
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+		try
+		{
+			steps();
+		}
+		finally
+		{
+			Thread.CurrentThread.CurrentCulture = culture;
+		}
+	}
+
 	static void Offer(int bow, long seconds)
 	{
 		GameVar.SetOnSaleBowIndex(bow);
@@ -75,18 +90,12 @@ public class MenuTests
 		Assert.False(Active("menu/dailyBonus"));
 
 		// The phone's locale changed since the claim (another date order and calendar): still claimed.
-		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-		Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
-		try
+		InThaiLocale(() =>
 		{
 			Start(() => { PlayerPrefs.SetString("LastReceiveTime", last); PlayerPrefs.SetInt("CanreceiveDays", 0); PlayerPrefs.SetInt("UserCoins", 10); }, true);
 			Session.Run("wait 1.5", "click menu/buttonDailyBonus", "click menu/dailyBonus/day1", "click menu/dailyBonus/day2");
 			Assert.Equal(10, PlayerPrefs.GetInt("UserCoins", -1));
-		}
-		finally
-		{
-			Thread.CurrentThread.CurrentCulture = culture;
-		}
+		});
 	}
 
 	[Fact]
@@ -98,7 +107,8 @@ public class MenuTests
 		Session.Run("click menu/buttonDailyBonus");
 		Assert.True(Active("menu/dailyBonus/day4/light"));
 		Assert.True(Active("menu/dailyBonus/day3/obtained"));
-		Session.Run("click menu/dailyBonus/day4");
+		// Claimed under another locale (Buddhist-era years), the day still follows yesterday's.
+		InThaiLocale(() => Session.Run("click menu/dailyBonus/day4"));
 		Assert.Equal(Var.dailyReward[3], PlayerPrefs.GetInt("UserCoins", -1));
 		Assert.Equal(4, PlayerPrefs.GetInt("LoginRun", -1));
 		Assert.Equal(4, GameVar.GetMaxLoginDays());
@@ -238,6 +248,8 @@ public class MenuTests
 	{
 		// The season comes from the system clock (GameHelper.GetFestivalType); only today's side runs.
 		bool season = DateTime.Now.Month == 12;
+		InThaiLocale(() => Start());
+		Assert.Equal(season, SceneManager.Instance().GetSceneIndex() == 4);
 		Start();
 		Assert.Equal(season, SceneManager.Instance().GetSceneIndex() == 4);
 		Assert.Equal(season, Active("menu/christmas"));

@@ -212,7 +212,7 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 	/// </summary>
 	public void ChangeArrowState()
 	{
-		// ArrowTypeChanger turns an index it already shows into arrow 0: the arrow is applied anew.
+		// Each changer's index is cleared, so the arrow is applied anew.
 		foreach (ArrowTypeChanger changer in playerAiming.arrowTypeChangerList)
 		{
 			if (changer != null)

@@ -212,14 +212,6 @@ public class GameController : MonoBehaviour, OnButtonClickListener
 	/// </summary>
 	public void ChangeArrowState()
 	{
-		// Each changer's index is cleared, so the arrow is applied anew.
-		foreach (ArrowTypeChanger changer in playerAiming.arrowTypeChangerList)
-		{
-			if (changer != null)
-			{
-				changer.arrowIndex = -1;
-			}
-		}
 		playerAiming.ChangeArrowIndex(DialogReady.useingame ? DialogReady.Try_ArrowId : GameVar.GetArrowIndex());
 	}
 

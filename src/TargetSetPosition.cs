@@ -83,6 +83,9 @@ public class TargetSetPosition : MonoBehaviour {
     //返回值表示 奖励类关卡中的目标物钩子数
     public int InitPositions() {
 		InitDanKong();
+		// Each level or round places the target anew: no offset of the last one stays.
+		this.startXX = 0;
+		this.moveOffsetX = 0;
         if (GameVar.gameMode == GameMode.VsOnline)
         {
             this.speedX = GameVar.vsOnlineData.Speedx;
@@ -90,7 +93,6 @@ public class TargetSetPosition : MonoBehaviour {
             if (GameVar.vsOnlineData.Type == 0)
             {
                 this.moveOffsetX = GameVar.vsOnlineData.Posx;
-                this.startXX = 0;
                 this.transform.position = new Vector3(moveOffsetX, GameVar.vsOnlineData.Posy, targetPositionZ);
                 //静止的target
                 SetTargetDynamic(0);
@@ -98,7 +100,6 @@ public class TargetSetPosition : MonoBehaviour {
             else
             {
                 this.startXX = GameVar.vsOnlineData.Posx;
-                this.moveOffsetX = 0;
                 this.transform.position = new Vector3(startXX, GameVar.vsOnlineData.Posy, targetPositionZ);
                 //运动的target
                 SetTargetDynamic(1);
@@ -114,7 +115,6 @@ public class TargetSetPosition : MonoBehaviour {
         else if (GameVar.gameMode == GameMode.Reward)
         {
             this.moveOffsetX = 0;
-            this.startXX = 0;
             this.speedX = 0;
             //普通目标的固定位置
             this.transform.position = new Vector3(0, this.transform.position.y, GameVar.dataLevel.targetPosY);
@@ -124,7 +124,6 @@ public class TargetSetPosition : MonoBehaviour {
         else if (GameVar.gameMode == GameMode.Gift)
         {
             this.moveOffsetX = 0;
-            this.startXX = 0;
             this.speedX = 0;
             //普通目标的固定位置
             this.transform.position = new Vector3(0, this.transform.position.y, GameVar.dataLevel.targetPosY);
@@ -139,7 +138,6 @@ public class TargetSetPosition : MonoBehaviour {
             if (GameVar.dataLevel.targetType == 0)
             {
                 this.moveOffsetX = GameVar.dataLevel.targetPosX;
-                this.startXX = 0;
                 this.transform.position = new Vector3(moveOffsetX, this.transform.position.y, targetPositionZ);
                 //静止的target
                 SetTargetDynamic(0);
@@ -147,7 +145,6 @@ public class TargetSetPosition : MonoBehaviour {
             else
             {
                 this.startXX = GameVar.dataLevel.targetPosX;
-                this.moveOffsetX = 0;
                 this.transform.position = new Vector3(startXX, this.transform.position.y, targetPositionZ);
                 //运动的target
                 SetTargetDynamic(1);

@@ -83,7 +83,8 @@ public class MatchTests : OnlineTests
 		Assert.True(Until(() => GameVar.GetUserCoins() != 4900), "no result from the server");
 		Run("wait 0.5");
 		// The opponent's shots replayed here scored (within a ring: the scene's rings are spheres) what the server scored.
-		for (int i = 0; i < 5; i++) Assert.True(replayed[i] < 0 || Math.Abs(replayed[i] - Cell(1, i)) <= 2, "opponent's arrow " + i + ": " + replayed[i] + " vs " + Cell(1, i));
+		// The outer spheres lie deepest behind the face, so a slanted ray meant for ring 8 or 9 (3 or 2) may pass them all.
+		for (int i = 0; i < 5; i++) Assert.True(replayed[i] < 0 || Math.Abs(replayed[i] - Cell(1, i)) <= 2 || (replayed[i] == 0 && Cell(1, i) <= 3), "opponent's arrow " + i + ": " + replayed[i] + " vs " + Cell(1, i));
 		int[] total = new int[2];
 		for (int j = 0; j < 2; j++)
 		{

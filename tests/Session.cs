@@ -146,6 +146,8 @@ public abstract class OnlineTests : IDisposable
 	{
 		server = new Server(serverArgs);
 		NetManager.Dispose();
+		// A fresh connection object too: answers the last test's server sent still wait in the old one's queue.
+		typeof(NetConnect).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(ItemManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		log = new StringWriter();
 		sync = TextWriter.Synchronized(log);

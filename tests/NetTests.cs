@@ -122,7 +122,7 @@ public class NetTests : OnlineTests
 	[Fact]
 	public void Framing_RequestsAndAnswersCarryTheirLengthsAndApiCodes()
 	{
-		NetManager.Dispose();
+		NewConnection();
 		EngineHost.Reset();
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 5678);
 		listener.Start();

@@ -145,14 +145,20 @@ public abstract class OnlineTests : IDisposable
 	protected void Connect(string serverArgs = "")
 	{
 		server = new Server(serverArgs);
-		NetManager.Dispose();
-		// A fresh connection object too: answers the last test's server sent still wait in the old one's queue.
-		typeof(NetConnect).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		NewConnection();
 		typeof(ItemManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		log = new StringWriter();
 		sync = TextWriter.Synchronized(log);
 		stdout = Console.Out;
 		Console.SetOut(sync);
+	}
+
+	/// <summary>Closes the last test's connection and starts from a fresh connection object: requests and answers
+	/// of the last test still wait in the old one's queues.</summary>
+	protected static void NewConnection()
+	{
+		NetManager.Dispose();
+		typeof(NetConnect).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// <summary>The app quits (closing its connection) before the server goes.</summary>

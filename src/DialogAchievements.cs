@@ -20,7 +20,7 @@ public class DialogAchievements : MonoBehaviour, OnButtonClickListener {
 
 
         textCount.gameObject.SetActive(false);
-        if (task.id_big <= 5) // music tasks
+        if (task.id_big <= Var.ACHIEVEMENT_TYPE_SCENE_4) // music tasks
         {
             popupIcon.spriteName = VersionManage.Instance.taskAtlasname[task.id_big - 1];
 
@@ -38,22 +38,22 @@ public class DialogAchievements : MonoBehaviour, OnButtonClickListener {
 		ItemManager itemManager = ItemManager.Instance ();
         int prog = -1;
 
-        if (task.id_big == 13) {
+        if (task.id_big == Var.ACHIEVEMENT_TYPE_LOGIN_DAYS) {
             prog = GameVar.GetMaxLoginDays();
         }
-        else if (task.id_big == 12) {
+        else if (task.id_big == Var.ACHIEVEMENT_TYPE_LEVEL) {
             prog = itemManager.GetLevel(Var.PLAYER_TYPE_ME);
         }
-        else if (task.id_big == 10) {
+        else if (task.id_big == Var.ACHIEVEMENT_TYPE_WINS) {
             prog = itemManager.GetPlayer(Var.PLAYER_TYPE_ME).wins;
         }
-        else if (task.id_big == 11) {
+        else if (task.id_big == Var.ACHIEVEMENT_TYPE_WINS_STREAK) {
             prog = itemManager.GetPlayer(Var.PLAYER_TYPE_ME).max_win_streak;
         }
-        else if (task.id_big <= 5 && task.id_big >= 1) {
+        else if (task.id_big <= Var.ACHIEVEMENT_TYPE_SCENE_4 && task.id_big >= Var.ACHIEVEMENT_TYPE_SCENE_0) {
             prog = GameVar.GetScenePlayCount(task.id_big - 1);
         }
-        else if (task.id_big <= 9 && task.id_big >= 6) {
+        else if (task.id_big <= Var.ACHIEVEMENT_TYPE_RING11 && task.id_big >= Var.ACHIEVEMENT_TYPE_RING8) {
             prog = GameVar.GetRingCount(task.id_big - 6 + 8);
         }
 

@@ -80,7 +80,7 @@ public class DialogProfile : MonoBehaviour, OnButtonClickListener {
 				showAchievement.Execute();
 			}
         } else if (buttonId == BUTTON_ID_HEAD) {
-                icon_current = (icon_current + 1) % 7;
+                icon_current = (icon_current + 1) % Var.MAX_ICON_COUNT;
                 ChangeIconIndex(icon_current);
         } else if (buttonId == BUTTON_ID_CONFIRM_ICON_INDEX) {
             icon_default = icon_current;
@@ -88,7 +88,7 @@ public class DialogProfile : MonoBehaviour, OnButtonClickListener {
             buttonConfirm.gameObject.SetActiveRecursively(false);
             GameVar.SetIconChanged();
         } else if(buttonId == BUTTON_ID_CHANGE_NAME){
-            Platform.ShowOriginalDialog(502);
+            Platform.ShowOriginalDialog(Var.DIALOG_ORIGINAL_CHANGENAME);
         }
 	}
 	
@@ -173,7 +173,7 @@ public class DialogProfile : MonoBehaviour, OnButtonClickListener {
 	
 	void Update () {
  		if (player_type != 1) {
-			playerName.text = ItemManager.Instance().GetName(0);
+			playerName.text = ItemManager.Instance().GetName(Var.PLAYER_TYPE_ME);
 		}
 	}
 }

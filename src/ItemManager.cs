@@ -52,7 +52,7 @@ public class ItemManager
 
 	public Player GetPlayer(int playerType)
 	{
-		if (playerType == 0)
+		if (playerType == Var.PLAYER_TYPE_ME)
 			return me;
 		CCPlayer data = CCPlayer.GetOpponent();
 		if (oppo == null || (data != oppo_data && data.UserId != oppo.user_id))
@@ -60,7 +60,7 @@ public class ItemManager
 			oppo = new Player(data);
 			oppo_data = data;
 			if (is_show_rank && NetManager.Instance() != null)
-				NetManager.Instance().PushEvent(18000);
+				NetManager.Instance().PushEvent(ApiCode.API_RANKX_REQUEST);
 		}
 		return oppo;
 	}
@@ -163,7 +163,7 @@ public class ItemManager
 
 	public int GetBullEyeCount(int playerType)
 	{
-		return playerType == 0 ? Mathf.Max(me.ring11_count, GameVar.GetRingCount(11)) : GetPlayer(1).ring11_count;
+		return playerType == Var.PLAYER_TYPE_ME ? Mathf.Max(me.ring11_count, GameVar.GetRingCount(11)) : GetPlayer(1).ring11_count;
 	}
 
 	public ArrayList GetAchievements(int playerType)

@@ -53,7 +53,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
 		LevelLoader.LoadLevels();
 
         levelBigManager = levelBig.GetComponent<LevelBigManager>();
-		GameHelper.InitButtonClickListener(buttonBack, -100, this);
+		GameHelper.InitButtonClickListener(buttonBack, Var.BUTTON_ID_BACK, this);
 		GameHelper.InitButtonClickListener(buttonCoin, 1, this);
 		GameHelper.InitButtonClickListener(buttonShop, 2, this);
 		GameHelper.InitButtonClickListener(dialogWarning.transform.Find("panel/BtOK").gameObject, 4, this);
@@ -100,7 +100,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
         {
             // Dismissing the Christmas notice records it as shown and makes the world list scroll
             // to its end.
-            if (warnType == 104)
+            if (warnType == Var.WARN_CHRISTMAS_LEVEL)
             {
                 GameVar.SetIsNoticeChritstmasShow();
                 levelBigManager.scroll_to_end = true;
@@ -113,7 +113,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
         }
         else if (panelVSOnlineSelect.gameObject.active)
         {
-            panelVSOnlineSelect.OnButtonClick(-100);
+            panelVSOnlineSelect.OnButtonClick(Var.BUTTON_ID_BACK);
         }
         else if (panelShop.active)
         {
@@ -174,7 +174,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
                 HomeKey.handAd = true;
                 break;
             case 4:
-                if (warnType == 104)
+                if (warnType == Var.WARN_CHRISTMAS_LEVEL)
                 {
                     GameVar.SetIsNoticeChritstmasShow();
                     dialogWarning.SetActiveRecursively(false);
@@ -182,14 +182,14 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
                     levelBigManager.scroll_to_end = true;
                     PopPanel();
                 }
-                else if (warnType == 3)
+                else if (warnType == Var.WARN_DISTANCE_PROBLEM)
                 {
                     // Range warning OK pops the dialog before pushing the shop, so back from the
                     // shop lands on the panel under the dialog.
                     PopPanel();
                     GameHelper.DismissDialog(dialogWarning);
                     OnButtonClick(2);
-                } else if ( (warnType == 4) && GameVar.GetUserCoins() >= Var.unlockCoins[GameVar.levelBig] )
+                } else if ( (warnType == Var.WARN_UNLOCK_LEVEL) && GameVar.GetUserCoins() >= Var.unlockCoins[GameVar.levelBig] )
                 {
                     GameVar.SaveCoins(-Var.unlockCoins[GameVar.levelBig]);
                     GameVar.SetLevelBigLockStatus(GameVar.levelBig);
@@ -212,7 +212,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
                 }
                 break;
             case 5:
-                if (warnType == 104)
+                if (warnType == Var.WARN_CHRISTMAS_LEVEL)
                 {
                     GameVar.SetIsNoticeChritstmasShow();
                     levelBigManager.scroll_to_end = true;
@@ -221,7 +221,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
                 GameVar.levelBig = -1;
                 PopPanel();
                 break;
-            case -100:
+            case Var.BUTTON_ID_BACK:
                 OnButtonBackClick();
                 break;
         }
@@ -326,7 +326,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
         GameVar.levelBig = level - 1;
         if (data.locked )
         {
-            warnType = 4;
+            warnType = Var.WARN_UNLOCK_LEVEL;
             PushPanel(5, false);
         }
         else
@@ -346,7 +346,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
 
         // The event id is 100 + world*30 + stage, so world 2 stage 5 gives 165. With 30 stages per
         // world the ids don't overlap.
-        Platform.FlurryLogEvent(100 + GameVar.levelBig * 30 + GameVar.levelSmall);
+        Platform.FlurryLogEvent(Var.EVENT_LEVEL_CLICK + GameVar.levelBig * Var.MAX_LEVEL_SMALL_COUNT + GameVar.levelSmall);
         DataLevel dataLevel = LevelLoader.getLevel(GameVar.levelBig, GameVar.levelSmall);
         // mapType 1 means Reward, 2 means Gift, and any other value means Single.
         if (dataLevel.mapType == 1)
@@ -430,15 +430,15 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
                 levelBig.gameObject.SetActiveRecursively(false);
                 levelSmall.gameObject.SetActiveRecursively(false);
                 dialogWarning.SetActiveRecursively(true);
-                if (warnType == 4)
+                if (warnType == Var.WARN_UNLOCK_LEVEL)
                 {
                     dialogWarningContent.text = "Do you want to speed " + Var.unlockCoins[GameVar.levelBig] + " Gold to unlock this scene right now?";
                 }
-					else if(warnType == 3)
+					else if(warnType == Var.WARN_DISTANCE_PROBLEM)
 				{
 					dialogWarningContent.text = "Your bow's range is too low for this stage, do you want to purchase a better one?";
 				}
-				else if (warnType == 104)
+				else if (warnType == Var.WARN_CHRISTMAS_LEVEL)
 				{
 					dialogWarningContent.text = "We have added the [ff0000]Christmas Eve[-] Level, Would you want to have a try?";
 				}
@@ -463,7 +463,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
                 panelShopUI.gameObject.SetActiveRecursively(false);
                 panelShop.SetActiveRecursively(false);
                 panelPurchase.gameObject.SetActiveRecursively(false);
-                panelVSOnlineSelect.Show(0);
+                panelVSOnlineSelect.Show(VsOnlineStageManager.STAGE_SELECT);
                 break;
         }
         if (!canChangeScene)
@@ -521,7 +521,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
 
 	public void WarnDistance()
 	{
-		warnType = 3;//range
+		warnType = Var.WARN_DISTANCE_PROBLEM;//range
 		PushPanel(5, false);
 	}
 	
@@ -530,7 +530,7 @@ public class LevelScene : MonoBehaviour, OnButtonClickListener
 		// Skipped while any warning is open, so it never replaces another warning.
 		if (!dialogWarning.active)
 		{
-			warnType = 104;
+			warnType = Var.WARN_CHRISTMAS_LEVEL;
 			PushPanel(5, false);
 		}
 	}

@@ -136,7 +136,7 @@ public class LevelSmallManager : MonoBehaviour, OnItemClickerListener
         }
 
         int unlockCount = GameVar.GetLevelSmallUnlockCount(GameVar.levelBig);
-        for (int i = 0; i < 30; i++)
+        for (int i = 0; i < Var.MAX_LEVEL_SMALL_COUNT; i++)
         {
             LevelSmallData item = new LevelSmallData();
 

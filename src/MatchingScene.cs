@@ -65,7 +65,7 @@ public class MatchingScene : MonoBehaviour
         switch (state)
         {
             case STATE_ROLLING:
-                oppoWheel.StartRolling(18000000, 0, 2);
+                oppoWheel.StartRolling(18000000, 0, Wheel.STATE_RUNNING);
                 oppoWheel.GetComponent<TweenAlpha>().enabled = false;
                 oppoWheel.GetComponent<UISprite>().alpha = 1;
                 playerOppo.SetActiveRecursively(false);
@@ -152,7 +152,7 @@ public class MatchingScene : MonoBehaviour
     {
         if (this.state == STATE_ROLLING)
         {
-            if (oppoWheel.GetState() == 4)
+            if (oppoWheel.GetState() == Wheel.STATE_DONE)
             {
                 ChangeState(STATE_SHOW_OPPO);
             }
@@ -163,8 +163,8 @@ public class MatchingScene : MonoBehaviour
                 // (-100).
                 if (time > 58)
                 {
-                    Platform.ShowToast(104);
-                    vsOnlineScene.OnButtonClick(-100);
+                    Platform.ShowToast(Var.TOAST_ID_MATCH_FAILED);
+                    vsOnlineScene.OnButtonClick(Var.BUTTON_ID_BACK);
                 }
             }
             // The timer label shows elapsed whole seconds.

@@ -79,7 +79,7 @@ public class NetConnect : TcpCallBack
 			sending_thread.IsBackground = true;
 			sending_thread.Start();
 			if (NetManager.Instance() != null)
-				NetManager.Instance().PushEvent(1);
+				NetManager.Instance().PushEvent(ApiCode.API_LOGIN_REQUEST);
 		}
 		return connect_status;
 	}

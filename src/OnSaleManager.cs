@@ -54,11 +54,11 @@ public class OnSaleManager : MonoBehaviour , OnButtonClickListener {
 				GameVar.SetShopEquip(0, bowIndex);
 
                 GameVar.SetEquipStatus(1, 4, 1);
-                if (GameVar.GetPartsStatus(0) < 1) {
-                    GameVar.SetEquipStatus(2, 0, 1);
+                if (GameVar.GetPartsStatus(Var.EQUIP_ARROW_PACKAGE_INDEX) < 1) {
+                    GameVar.SetEquipStatus(2, Var.EQUIP_ARROW_PACKAGE_INDEX, 1);
                 }
-                GameVar.SetEquipStatus(2, 1, 1);
-                GameVar.SetEquipStatus(2, 2, 1);
+                GameVar.SetEquipStatus(2, Var.EQUIP_NAVIGATOR_INDEX, 1);
+                GameVar.SetEquipStatus(2, Var.EQUIP_STABILITY_INDEX, 1);
 				GameVar.SetOnSaleBuyCount(GameVar.GetOnSaleBuyCount() + 1);
 				ButtonEquipStatus();
 				menuScene.ShowButtonOnSale(false);

@@ -309,7 +309,7 @@ public class Platform : MonoBehaviour
       if (!IsNetworkAccess() && (time - last_check_time) > 10000000L)
       {
         last_check_time = time;
-        ShowToast(113);
+        ShowToast(Var.TOAST_ID_NO_INTERNET_ACCESS);
       }
     }
 

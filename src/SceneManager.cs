@@ -41,7 +41,7 @@ public class SceneManager : MonoBehaviour
 
 	public EffectCloudX GetEffectCloudX()
 	{
-		if (sceneCurrentIndex == 4)
+		if (sceneCurrentIndex == Var.SCENE_CHRISTMAS_INDEX)
 		{
 			Transform sceneCloudTransform = sceneCurrent.transform.FindChild("cloud");
 			if (sceneCloudTransform != null)
@@ -92,7 +92,7 @@ public class SceneManager : MonoBehaviour
 		if (GameHelper.GetFestivalType() == Festivals.Christmas)
 		{	
 			// 设置圣诞朱题
-			SetScene(4);
+			SetScene(Var.SCENE_CHRISTMAS_INDEX);
 		} 
 		else if (Application.loadedLevel == 1)
 		{
@@ -173,7 +173,7 @@ public class SceneManager : MonoBehaviour
 	
 	public void ShowLightOrNot(int scene_index)
 	{
-		if (scene_index >= 0 && scene_index < 5)
+		if (scene_index >= 0 && scene_index < Var.MAX_SCENE_COUNT)
 		{
 			if (sceneLighting != null)
 			{

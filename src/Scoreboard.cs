@@ -11,7 +11,7 @@ public class Scoreboard : MonoBehaviour {
 	private UISprite bgA;
 	private UISprite bgB;
 	
-	private UILabel [,] scoreLabel = new UILabel[2, 5];
+	private UILabel [,] scoreLabel = new UILabel[2, Var.SCORE_COUNT];
 	
 	private void Awake()
 	{
@@ -24,7 +24,7 @@ public class Scoreboard : MonoBehaviour {
 		scoreTotalA = transform.Find("boardMe/totalScore").GetComponent<UILabel>();
 		scoreTotalB = transform.Find("boardOppo/totalScore").GetComponent<UILabel>();
 		
-		for (int i=0; i<5; i++)
+		for (int i=0; i<Var.SCORE_COUNT; i++)
 		{
 			scoreLabel[0, i] = transform.Find("boardMe/score" + i).GetComponent<UILabel>();
 			scoreLabel[1, i] = transform.Find("boardOppo/score" + i).GetComponent<UILabel>();
@@ -45,7 +45,7 @@ public class Scoreboard : MonoBehaviour {
 		{
 			scoreTotal[j] = 0;
 			
-			for (int i=0; i<5; i++)
+			for (int i=0; i<Var.SCORE_COUNT; i++)
 			{
 				int score = GameVar.scoreArray[j, i];
 				

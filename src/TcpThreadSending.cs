@@ -82,7 +82,7 @@ public class TcpThreadSending
 						//清除回调监听
 						if(request.call_back_listener != null)
 						{
-							communication.setCallFilters(request.api + 100);
+							communication.setCallFilters(request.api + ApiCode.REQUEST_RESPONSE);
 							communication.setResponseMessage(null);
 						}
                         Utils.getBytes(request.api, true,bytes_apix); //转为byte数据

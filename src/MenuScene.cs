@@ -89,20 +89,20 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 		GameVar.init();
 		GameHelper.init();
 		LevelLoader.LoadLevels();
-		UILabel component = panelDailyBonus.transform.Find("money/label").GetComponent<UILabel>();
-		component.text = PlayerPrefs.GetInt("UserCoins", 0).ToString();
+		UILabel moneyLabel = panelDailyBonus.transform.Find("money/label").GetComponent<UILabel>();
+		moneyLabel.text = PlayerPrefs.GetInt("UserCoins", 0).ToString();
 		warnText = dialogWarning.transform.Find("panel/bar/TextScore").GetComponent<UILabel>();
 		warnTextTips = dialogWarning.transform.Find("panel/bar/Label").GetComponent<UILabel>();
-		GameHelper.InitButtonClickListener(buttonPlay, 0, this);
-		GameHelper.InitButtonClickListener(buttonVS, 1, this);
-		GameHelper.InitButtonClickListener(buttonHelp, 6, this);
-		GameHelper.InitButtonClickListener(buttonSound, 8, this);
-		GameHelper.InitButtonClickListener(buttonMusic, 7, this);
-		GameHelper.InitButtonClickListener(buttonDailyBonus, 9, this);
-		GameHelper.InitButtonClickListener(buttonOnSale, 10, this);
-		GameHelper.InitButtonClickListener(buttonShop, 11, this);
-		GameHelper.InitButtonClickListener(dialogWarning.transform.Find("panel/BtClose"), 12, this);
-		GameHelper.InitButtonClickListener(dialogWarning.transform.Find("panel/BtOK"), 12, this);
+		GameHelper.InitButtonClickListener(buttonPlay, BUTTON_PLAY, this);
+		GameHelper.InitButtonClickListener(buttonVS, BUTTON_VS, this);
+		GameHelper.InitButtonClickListener(buttonHelp, BUTTON_HELP, this);
+		GameHelper.InitButtonClickListener(buttonSound, BUTTON_SOUND, this);
+		GameHelper.InitButtonClickListener(buttonMusic, BUTTON_MUSIC, this);
+		GameHelper.InitButtonClickListener(buttonDailyBonus, BUTTON_DAILYBONUS, this);
+		GameHelper.InitButtonClickListener(buttonOnSale, BUTTON_ONSALE, this);
+		GameHelper.InitButtonClickListener(buttonShop, BUTTON_SHOP, this);
+		GameHelper.InitButtonClickListener(dialogWarning.transform.Find("panel/BtClose"), BUTTON_DIALOG_CANCEL, this);
+		GameHelper.InitButtonClickListener(dialogWarning.transform.Find("panel/BtOK"), BUTTON_DIALOG_CANCEL, this);
 		SetMusicButtonStatus(GameVar.GetSoundOn());
 		SetSoundButtonStatus(GameVar.GetMusicOn());
 		GameHelper.EnterMainSceneCount++;
@@ -139,29 +139,29 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 			}
 			switch (buttonId)
 			{
-			case 0:
+			case BUTTON_PLAY:
 				GameHelper.menuButtonClickId = 0;
 				GameVar.levelBig = -1;
 				GameVar.levelSmall = -1;
 				Application.LoadLevel(2);
 				break;
-			case 1:
+			case BUTTON_VS:
 			// Versus entry clears the previous opponent and match response so scene 2 starts a
 			// fresh match; the map list from login stays for the stage select.
-			case 3:
+			case BUTTON_VS_ONLINE:
 				ItemManager.Instance().ReleaseOpponentData();
 				GameVar.contestType = 1;
 				GameVar.SetMatchResponse(null);
 				GameHelper.menuButtonClickId = 7;
 				Application.LoadLevel(2);
 				break;
-			case 2:
+			case BUTTON_MOREGAMES:
 				break;
-			case 5:
+			case BUTTON_RATE:
 				break;
 			// Help goes through scene 0 with NEXTSCENE 3 and forces the tutorial on level 0-0.
-			case 6:
-				Platform.FlurryLogEvent(51);
+			case BUTTON_HELP:
+				Platform.FlurryLogEvent(Var.EVENT_BUTTON_HELP);
 				Platform.HideFeatureView();
 				GameVar.gameMode = GameMode.Single;
 				GameVar.levelBig = 0;
@@ -171,25 +171,25 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 				GameHelper.NEXTSCENE = 3;
 				Application.LoadLevel(0);
 				break;
-			case 7:
+			case BUTTON_MUSIC:
 				bool soundOn = !GameVar.GetSoundOn();
 				GameVar.SetSoundOn(soundOn);
 				SetMusicButtonStatus(soundOn);
 				break;
-			case 8:
+			case BUTTON_SOUND:
 				bool musicOn = !GameVar.GetMusicOn();
 				GameVar.SetMusicOn(musicOn);
 				SetSoundButtonStatus(musicOn);
 				MusicManager.GetInstance().SetMusicOn(musicOn);
 				break;
-			case 9:
-				ShowPanel(0, true);
+			case BUTTON_DAILYBONUS:
+				ShowPanel(PANEL_DAILY_BONUS, true);
 				break;
-			case 10:
-				ShowPanel(1, true);
+			case BUTTON_ONSALE:
+				ShowPanel(PANEL_ONSALE, true);
 				break;
 			// The shop also routes through scene 0, with NEXTSCENE 2.
-			case 11:
+			case BUTTON_SHOP:
 				GameHelper.shopFrom = 1;
 				GameHelper.menuButtonClickId = 2;
 				GameHelper.shopButtonId = 0;
@@ -198,8 +198,8 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 				RiseSdk.Instance.ShowAd("custom");
 				HomeKey.handAd = true;
 				break;
-			case 12:
-				ShowPanel(3, false);
+			case BUTTON_DIALOG_CANCEL:
+				ShowPanel(DIALOG_WARNING, false);
 				break;
 			}
 		}
@@ -251,15 +251,15 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 
 	private void ShowDailyBonus()
 	{
-		ShowPanel(0, true);
+		ShowPanel(PANEL_DAILY_BONUS, true);
 	}
 
 	public void ShowDialog(int dialog_id)
 	{
 		if (dialog_id == 1)
 		{
-			warnType = 101;
-			ShowPanel(3, true);
+			warnType = Var.WARN_CONNECTING_SERVER;
+			ShowPanel(DIALOG_WARNING, true);
 		}
 	}
 
@@ -267,7 +267,7 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 	{
 		switch (panelId)
 		{
-		case 0:
+		case PANEL_DAILY_BONUS:
 			if (!visible)
 			{
 				GameHelper.DismissDialog(panelDailyBonus);
@@ -285,11 +285,11 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 			else
 			{
 				GameHelper.isDailyBonusShow = true;
-				int num = panelDailyBonus.GetComponent<DailyBonusManager>().DailyBonusDaysCurrent();
-				if (num >= 0)
+				int bonusIndex = panelDailyBonus.GetComponent<DailyBonusManager>().DailyBonusDaysCurrent();
+				if (bonusIndex >= 0)
 				{
 					panelDailyBonus.SetActiveRecursively(true);
-					panelDailyBonus.GetComponent<DailyBonusManager>().Init(num);
+					panelDailyBonus.GetComponent<DailyBonusManager>().Init(bonusIndex);
 					if (panelExit.active)
 					{
 						panelExit.GetComponent<DialogExitController>().Hide();
@@ -297,10 +297,10 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 				}
 			}
 			break;
-		case 1:
+		case PANEL_ONSALE:
 			onSaleManager.Show(visible);
 			break;
-		case 2:
+		case PANEL_PURCHASE:
 			if (!visible)
 			{
 				GameHelper.DismissDialog(panelPurchase);
@@ -308,7 +308,7 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 			}
 			panelPurchase.SetActiveRecursively(true);
 			break;
-		case 3:
+		case DIALOG_WARNING:
 			if (!visible)
 			{
 				GameHelper.DismissDialog(dialogWarning);
@@ -317,11 +317,11 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 			// Only types 101 and 103 set text. Any other type keeps the previous labels.
 			switch (warnType)
 			{
-			case 101:
+			case Var.WARN_CONNECTING_SERVER:
 				warnText.text = "connecting to the server, please wait...";
 				warnTextTips.text = string.Empty;
 				break;
-			case 103:
+			case Var.WARN_NO_NETWORK_ACCESS:
 				warnText.text = "No network access, please check it.";
 				warnTextTips.text = string.Empty;
 				break;
@@ -335,10 +335,10 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 	{
 		// While not connecting, an open warning is closed and the online versus flow (id 3) runs.
 		// The no-network warning (103) stays until dismissed.
-		if (!is_showing_connecting && dialogWarning.active && warnType != 103)
+		if (!is_showing_connecting && dialogWarning.active && warnType != Var.WARN_NO_NETWORK_ACCESS)
 		{
-			ShowPanel(3, false);
-			OnButtonClick(3);
+			ShowPanel(DIALOG_WARNING, false);
+			OnButtonClick(BUTTON_VS_ONLINE);
 		}
 		if (buttonOnSale.active)
 		{
@@ -387,19 +387,19 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 		// dialog. Only with nothing open does it hand exit to the SDK.
 		if (panelPurchase.gameObject.active)
 		{
-			ShowPanel(2, false);
+			ShowPanel(PANEL_PURCHASE, false);
 		}
 		else if (onSaleManager.gameObject.active)
 		{
-			ShowPanel(1, false);
+			ShowPanel(PANEL_ONSALE, false);
 		}
 		else if (panelDailyBonus.active)
 		{
-			ShowPanel(0, false);
+			ShowPanel(PANEL_DAILY_BONUS, false);
 		}
 		else if (dialogWarning.active)
 		{
-			ShowPanel(3, false);
+			ShowPanel(DIALOG_WARNING, false);
 		}
 		else if (panelExit.active)
 		{

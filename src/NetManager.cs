@@ -39,8 +39,8 @@ public class NetManager : MonoBehaviour, SocketCallBack
 
         public void run() {
             try {
-                int number = 0;
-                while (!NetConnect.Instance().GetStatus() && number < 50) {
+                int attempts = 0;
+                while (!NetConnect.Instance().GetStatus() && attempts < Var.MAX_CONNECT_TIMES) {
                     try {
                         NetConnect.Instance().Close_Connection(true);
                     } catch (Exception e1) {
@@ -49,9 +49,9 @@ public class NetManager : MonoBehaviour, SocketCallBack
                     if (NetConnect.Instance().Connect()) {
                         break;
                     }
-                    number++;
+                    attempts++;
                     try {
-                        Thread.Sleep(100 * number);
+                        Thread.Sleep(100 * attempts);
                     } catch (Exception e1) {
                         Debug.Log(e1.Message);
                     }
@@ -76,11 +76,11 @@ public class NetManager : MonoBehaviour, SocketCallBack
 
         ResponseMessage response = null;
         while ((response = NetConnect.Instance().On_Message()) != null) {
-            if (response.api == 401) {
+            if (response.api == ApiCode.API_KICKOFF_RESPONSE) {
                 //服务器主动踢下线
                 NetConnect.Instance().Close_Connection(true);
                 kickOff();
-            } else if (response.api == 123) {
+            } else if (response.api == ApiCode.API_HEART_BEAT_RESPONSE) {
                 time_heart_beat_response_last = 0;
             } else {
                 socketCallBack(null, response);
@@ -90,7 +90,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         //检测是否超时
         if (is_heart_beating) {
             time_heart_beat_response_last += deltaTime;
-            if (time_heart_beat_response_last > 15 + 30) {
+            if (time_heart_beat_response_last > Var.TIME_HEART_BEAT_NOT_RESPONSE) {
                 time_heart_beat_response_last = 0;
                 is_heart_beating = false;
 
@@ -125,16 +125,16 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 case EVENT_CONNECT_OVER:
                     connectOver();
                     break;
-                case 1:
+                case ApiCode.API_LOGIN_REQUEST:
                     _login(null);
                     break;
-                case 18: //获取自己的排名
+                case ApiCode.API_RANK_REQUEST: //获取自己的排名
                     string user_id = ItemManager.Instance().GetUniqueId();
                     if (!Utils.isNull(user_id)) {
                         Rank(user_id);
                     }
                     break;
-                case 18000: //获取对手的排名
+                case ApiCode.API_RANKX_REQUEST: //获取对手的排名
                     string oppo_id = ItemManager.Instance().GetUserId(1);
                     if (!Utils.isNull(oppo_id)) {
                         Rank(oppo_id);
@@ -166,7 +166,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
 
             String ringCount = GameVar.GetRingCount(8) + "#" + GameVar.GetRingCount(9) + "#" +
                                 GameVar.GetRingCount(10) + "#" + GameVar.GetRingCount(11);
-            NetConnect.Instance().call(false, now(), 1, zenradex.CCLoginRequest.CreateBuilder().SetUserId(uuid)
+            NetConnect.Instance().call(false, now(), ApiCode.API_LOGIN_REQUEST, zenradex.CCLoginRequest.CreateBuilder().SetUserId(uuid)
                                                                     .SetRingCount(ringCount)
                                                                     .SetType(type)
                                                                     .SetLoginDays(GameVar.GetMaxLoginDays())
@@ -186,7 +186,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
             Platform.checkNetwork = true;
         }
 
-        Platform.event_id = 6001;
+        Platform.event_id = Var.EVENT_PVP_BUTTON_LOGIN;
 
         if (connectThread != null) {
             if (isShowDialog) {
@@ -202,9 +202,9 @@ public class NetManager : MonoBehaviour, SocketCallBack
     }
 
     private void connectFailed() {
-        Platform.event_id = 6003;
+        Platform.event_id = Var.EVENT_PVP_LOGIN_FAILED;
         if (isShowConnectingDialog) {
-            Platform.toast_id = 110;
+            Platform.toast_id = Var.TOAST_ID_CONNECT_FAILED;
         }
     }
 
@@ -213,7 +213,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
     }
 
     private void connectSuccess() {
-        Platform.event_id = 6002;
+        Platform.event_id = Var.EVENT_PVP_LOGIN_SUCCESS;
     }
 
     #region SocketCallBack implementation
@@ -227,14 +227,14 @@ public class NetManager : MonoBehaviour, SocketCallBack
     /// Response.
     /// </param>
     public void socketCallBack(RequestMessage request, ResponseMessage response) {
-        if (response.api == 103) {
+        if (response.api == ApiCode.API_PVP_RESPONSE) {
             // pvp
             zenradex.CCPVPResponse ccResponse = zenradex.CCPVPResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0 || ccResponse.Type == -1)
                 return;
             GameVar.SetPVPResponse(ccResponse);
         }
-        else if (response.api == 117) {
+        else if (response.api == ApiCode.API_CHAT_RESPONSE) {
             // 聊天
             zenradex.CCChatResponse ccResponse = zenradex.CCChatResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0)
@@ -243,14 +243,14 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 PlayerAiming.Instance().ShowChatByText(ccResponse.Message, false);
             }
         }
-        else if (response.api == 110) {
+        else if (response.api == ApiCode.API_SHOOT_RESPONSE) {
             // 发射
             zenradex.CCShootResponse ccResponse = zenradex.CCShootResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0)
                 return;
             GameVar.SetShootResponse(ccResponse);
         }
-        else if (response.api == 106) {
+        else if (response.api == ApiCode.API_EXCHANGE_TURN_RESPONSE) {
             // 在线匹配成功，开始系统发球
             zenradex.CCExchangeTurnResponse ccResponse = zenradex.CCExchangeTurnResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0)
@@ -266,7 +266,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 GameController.Instance().StartVsOnlineRound();
             }
         }
-        else if (response.api == 105) {
+        else if (response.api == ApiCode.API_WIN_RESPONSE) {
             // 本局游戏结束
             zenradex.CCWinResponse ccResponse = zenradex.CCWinResponse.ParseFrom(response.content);
             ItemManager.Instance().UpdatePlayerInfo(5, ccResponse.Player, -1);
@@ -279,7 +279,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 GameController.Instance().CheckGameEnd();
             }
         }
-        else if (response.api == 104) {
+        else if (response.api == ApiCode.API_LEAVE_ROOM_RESPONSE) {
             // 对方断线
             zenradex.CCLeaveRoomResponse ccResponse = zenradex.CCLeaveRoomResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0)
@@ -297,24 +297,24 @@ public class NetManager : MonoBehaviour, SocketCallBack
                     if (GameController.Instance() != null) {
                         GameController.Instance().CheckGameEnd();
                     }
-                    Platform.ShowToast(101);
+                    Platform.ShowToast(Var.TOAST_ID_LEAVE_IN_GAME);
                     break;
                 default:
                     if (GameController.Instance() != null) {
                         GameController.Instance().RejectRematch();
                     }
-                    Platform.ShowToast(102);
+                    Platform.ShowToast(Var.TOAST_ID_LEAVE_AFTER_GAME);
                     break;
             }
         }
-        else if (response.api == 108) {
+        else if (response.api == ApiCode.API_ACCEPT_RESPONSE) {
             //对方拒绝再来一局
             if (GameController.Instance() != null) {
                 GameController.Instance().RejectRematch();
             }
-            Platform.ShowToast(111);
+            Platform.ShowToast(Var.TOAST_ID_REMATCH_REJECT);
         }
-        else if (response.api == 101) {
+        else if (response.api == ApiCode.API_LOGIN_RESPONSE) {
             zenradex.CCLoginResponse ccResponse = zenradex.CCLoginResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0)
                 return;
@@ -327,18 +327,18 @@ public class NetManager : MonoBehaviour, SocketCallBack
             ItemManager.Instance().SetMapList(ccResponse.MapsList);
             if (isShowConnectingDialog) {
                 //登陆服务器成功。
-                Platform.ShowToast(109);
+                Platform.ShowToast(Var.TOAST_ID_LOGIN_SUCCESS);
             }
 
             //显示个人排名
             if (ItemManager.is_show_rank) {
-                PushEvent(18);
+                PushEvent(ApiCode.API_RANK_REQUEST);
             }
  
             int onSaleType = ccResponse.OnsaleType;
             if (onSaleType != -1 && GameVar.GetOnSaleType() != onSaleType) {
                 int onSaleBowIndex = ccResponse.OnsaleBowIndex;
-                if (0 <= onSaleBowIndex && onSaleBowIndex < 7 && !GameVar.GetBowsBuyStatus(onSaleBowIndex)) {
+                if (0 <= onSaleBowIndex && onSaleBowIndex < Var.MAX_BOWTYPE_COUNT && !GameVar.GetBowsBuyStatus(onSaleBowIndex)) {
                     if (GameVar.GetOnSaleBuyCount() >= 1 ||
                         GameVar.GetTimeOnSaleLeft() < 0 ||
                         GameVar.GetBowsBuyStatus(GameVar.GetOnSaleBowIndex())) {
@@ -349,7 +349,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 }
             }
         }
-        else if (response.api == 102) {
+        else if (response.api == ApiCode.API_MATCH_RESPONSE) {
             zenradex.CCMatchResponse ccResponse = zenradex.CCMatchResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0)
                 return;
@@ -378,7 +378,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 GameHelper.GotoGameScene(GameMode.VsOnline);
             }
         }
-        else if (response.api == 107) {
+        else if (response.api == ApiCode.API_REMATCH_RESPONSE) {
             //对方要求再战一局
             zenradex.CCReMatchResponse ccResponse = zenradex.CCReMatchResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0)
@@ -391,7 +391,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 NetManager.Instance().Accept(false);
             }
         }
-        else if (response.api == 109) {
+        else if (response.api == ApiCode.API_COLLECT_ACHIEVEMENT_RESPONSE) {
             //请求领取勋章并竞技币 对方哪去了返回 在PLAYER的mess 中包含对应的数据
             zenradex.CCUpdatePlayerResponse ccResponse = zenradex.CCUpdatePlayerResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0 || !ccResponse.HasPlayer)
@@ -399,7 +399,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
             ItemManager.Instance().UpdatePlayerInfo(9, ccResponse.Player, -1);
             DialogAchievements.Instance().OnCollectSuccess();
         }
-        else if (response.api == 118) {
+        else if (response.api == ApiCode.API_RANK_RESPONSE) {
             //积分排名
             zenradex.CCPVPRankByIdResponse ccResponse = zenradex.CCPVPRankByIdResponse.ParseFrom(response.content);
             if (ccResponse.Status.Status == 0) {
@@ -407,17 +407,17 @@ public class NetManager : MonoBehaviour, SocketCallBack
             }
             ItemManager.Instance().SetRank(ccResponse.UserId, ccResponse.Rank);
         }
-        else if (response.api == 115) {
+        else if (response.api == ApiCode.API_CHANGE_USER_NAME_RESPONSE) {
             //修改用户昵称 verify成功或者失败
 			zenradex.CCXResponse ccResponse = zenradex.CCXResponse.ParseFrom(response.content);
 			if (ccResponse.Status.Status == 0) {
-				Platform.ShowToast(106);
+				Platform.ShowToast(Var.TOAST_ID_CHANGE_NAME_FAILED);
 			} else {
-                Platform.ShowToast(105);
+                Platform.ShowToast(Var.TOAST_ID_CHANGE_NAME_SUCCESS);
                 ItemManager.Instance().SetUserName(Platform.user_name);
 			}
         }
-        else if (response.api == 116) {
+        else if (response.api == ApiCode.API_COLLECT_MONEY_RESPONSE) {
 			zenradex.CCUpdatePlayerResponse ccResponse = zenradex.CCUpdatePlayerResponse.ParseFrom(response.content);
 			if (ccResponse.Status.Status != 0 && ccResponse.HasPlayer) {
                 //充值
@@ -433,7 +433,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(false, now(), 13, zenradex.CCUpdatePlayerRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_ICON_INDEX_REQUEST, zenradex.CCUpdatePlayerRequest.CreateBuilder().SetUserId(user_id)
                                                                         .SetIndex(index)
                                                                         .Build().ToByteArray(), null);
             }
@@ -444,7 +444,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(true, now(), 3, zenradex.CCPVPRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(true, now(), ApiCode.API_PVP_REQUEST, zenradex.CCPVPRequest.CreateBuilder().SetUserId(user_id)
                                                                         .SetArrowIndex(arr_index)
                                                                         .SetAimPx(aimSignPos.x)
                                                                         .SetAimPy(aimSignPos.y)
@@ -460,7 +460,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(false, now(), 4, zenradex.CCLeaveRoomRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_LEAVE_ROOM_REQUEST, zenradex.CCLeaveRoomRequest.CreateBuilder().SetUserId(user_id)
                                                                             .SetType(type)
                                                                             .Build().ToByteArray(), null);
             }
@@ -471,8 +471,8 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                Platform.ShowToast(103);
-                NetConnect.Instance().call(false, now(), 7, zenradex.CCReMatchRequest.CreateBuilder().SetUserId(user_id)
+                Platform.ShowToast(Var.TOAST_ID_REMATCH_SEND_SUCCESS);
+                NetConnect.Instance().call(false, now(), ApiCode.API_REMATCH_REQUEST, zenradex.CCReMatchRequest.CreateBuilder().SetUserId(user_id)
                                                                             .SetOppoId(ItemManager.Instance().GetOppoId())
                                                                             .Build().ToByteArray(), null);
             }
@@ -483,7 +483,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(false, now(), 8, zenradex.CCAcceptRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_ACCEPT_REQUEST, zenradex.CCAcceptRequest.CreateBuilder().SetUserId(user_id)
                                                                             .SetIsAccept(isAccept)
                                                                             .Build().ToByteArray(), null);
             }
@@ -494,7 +494,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(false, now(), 9, zenradex.CCUpdatePlayerRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_COLLECT_ACHIEVEMENT_REQUEST, zenradex.CCUpdatePlayerRequest.CreateBuilder().SetUserId(user_id)
                                                                             .SetIndex(item_id)
                                                                             .Build().ToByteArray(), null);
             }
@@ -505,7 +505,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(false, now(), 15, zenradex.CCChangeUserNameRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_CHANGE_USER_NAME_REQUEST, zenradex.CCChangeUserNameRequest.CreateBuilder().SetUserId(user_id)
                                                                             .SetUserName(user_name)
                                                                             .Build().ToByteArray(), null);
             }
@@ -516,7 +516,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(false, now(), 17, zenradex.CCChatRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_CHAT_REQUEST, zenradex.CCChatRequest.CreateBuilder().SetUserId(user_id)
                                                                             .SetChatId(chat_id)
                                                                             .SetMessage(message)
                                                                             .Build().ToByteArray(), null);
@@ -528,7 +528,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(false, now(), 11, zenradex.CCMatchQuitRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_MATCH_QUIT_REQUEST, zenradex.CCMatchQuitRequest.CreateBuilder().SetUserId(user_id)
                                                                         .SetContestType(contest_type)
                                                                         .Build().ToByteArray(), null);
             }
@@ -539,7 +539,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(user_id)) {
-                NetConnect.Instance().call(true, now(), 2, zenradex.CCMatchRequest.CreateBuilder().SetUserId(user_id)
+                NetConnect.Instance().call(true, now(), ApiCode.API_MATCH_REQUEST, zenradex.CCMatchRequest.CreateBuilder().SetUserId(user_id)
                                                                         .SetBowIndex(bow_index)
                                                                         .SetContestType(type)
                                                                         .Build().ToByteArray(), null);
@@ -551,7 +551,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
         if (NetConnect.Instance().GetStatus()) {
             string my_user_id = ItemManager.Instance().GetUniqueId();
             if (!Utils.isNull(my_user_id)) {
-                NetConnect.Instance().call(false, now(), 18, zenradex.CCPVPRankByIdRequest.CreateBuilder().SetUserId(my_user_id)
+                NetConnect.Instance().call(false, now(), ApiCode.API_RANK_REQUEST, zenradex.CCPVPRankByIdRequest.CreateBuilder().SetUserId(my_user_id)
                                                                         .SetQueryId(user_id)
                                                                         .Build().ToByteArray(), null);
             }
@@ -570,7 +570,7 @@ public class NetManager : MonoBehaviour, SocketCallBack
                 heart_beat_request = zenradex.CCHeartbeatRequest.CreateBuilder().SetUserId(ItemManager.Instance().GetUniqueId())
                                                                                 .Build();
             }
-            NetConnect.Instance().call(false, now(), 23, heart_beat_request.ToByteArray(), call_back_listener);
+            NetConnect.Instance().call(false, now(), ApiCode.API_HEART_BEAT_REQUEST, heart_beat_request.ToByteArray(), call_back_listener);
         }
     }
 
@@ -591,11 +591,11 @@ public class NetManager : MonoBehaviour, SocketCallBack
     }
 
     public bool accept(int response_apicode) {
-        if (response_apicode == 101 || response_apicode == 103 || response_apicode == 110 ||
-            response_apicode == 102 || response_apicode == 107 || response_apicode == 109 || 
-			response_apicode == 118 || response_apicode == 106 || response_apicode == 105 ||
-            response_apicode == 104 || response_apicode == 108 || response_apicode == 117 ||
-            response_apicode == 116 || response_apicode == 115) {
+        if (response_apicode == ApiCode.API_LOGIN_RESPONSE || response_apicode == ApiCode.API_PVP_RESPONSE || response_apicode == ApiCode.API_SHOOT_RESPONSE ||
+            response_apicode == ApiCode.API_MATCH_RESPONSE || response_apicode == ApiCode.API_REMATCH_RESPONSE || response_apicode == ApiCode.API_COLLECT_ACHIEVEMENT_RESPONSE || 
+			response_apicode == ApiCode.API_RANK_RESPONSE || response_apicode == ApiCode.API_EXCHANGE_TURN_RESPONSE || response_apicode == ApiCode.API_WIN_RESPONSE ||
+            response_apicode == ApiCode.API_LEAVE_ROOM_RESPONSE || response_apicode == ApiCode.API_ACCEPT_RESPONSE || response_apicode == ApiCode.API_CHAT_RESPONSE ||
+            response_apicode == ApiCode.API_COLLECT_MONEY_RESPONSE || response_apicode == ApiCode.API_CHANGE_USER_NAME_RESPONSE) {
             return true;
         }
         return false;

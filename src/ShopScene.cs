@@ -210,7 +210,7 @@ public class ShopScene : MonoBehaviour, OnButtonClickListener
 					// Event ids are offset by category: bows 3010-3015, arrows 3020-3029,
 					// characters 3030-3031, parts 3040-3045. Arrow indexes stay below 10, so they
 					// never reach the character range.
-					Platform.FlurryLogEvent(3010 + indexBow);
+					Platform.FlurryLogEvent(Var.EVNET_SHOP_BOW + indexBow);
 					GameVar.ShoppingBuy(0,indexBow,Var.bowPrices[indexBow]);
 					GameVar.SetShopEquip(0,indexBow);
 					ShowBow(indexBow,false);
@@ -221,7 +221,7 @@ public class ShopScene : MonoBehaviour, OnButtonClickListener
 						levelScene.ShowPurchasePanel(true);
 						return;
 					}
-					Platform.FlurryLogEvent(3020 + indexArrow);
+					Platform.FlurryLogEvent(Var.EVNET_SHOP_ARROW + indexArrow);
 					GameVar.ShoppingBuy(1,indexArrow,Var.arrowPrices[indexArrow]);
 					// After the paid call, the same zero-price call that the equip button makes.
 					GameVar.ShoppingBuy(1,indexArrow,0);
@@ -232,7 +232,7 @@ public class ShopScene : MonoBehaviour, OnButtonClickListener
 					{
 						if(GameVar.GetUserCoins()>=Var.partsPrices[indexParts])
 						{
-							Platform.FlurryLogEvent(3040 + indexParts);
+							Platform.FlurryLogEvent(Var.EVENT_SHOP_PARTS + indexParts);
 							GameVar.ShoppingBuy(2,indexParts,Var.partsPrices[indexParts]);
 							GameVar.ShoppingBuy(2,indexParts,0);
 							ShowParts(indexParts);
@@ -254,7 +254,7 @@ public class ShopScene : MonoBehaviour, OnButtonClickListener
 						levelScene.ShowPurchasePanel(true);
 						return;
 					}
-					Platform.FlurryLogEvent(3030 + indexCharacter);
+					Platform.FlurryLogEvent(Var.EVENT_SHOP_CHARACTER + indexCharacter);
 					GameVar.ShoppingBuy(3,indexCharacter,Var.characterPrices[indexCharacter]);
 					GameVar.SetShopEquip(3,indexCharacter);
 					ShowCharacter(indexCharacter);
@@ -366,8 +366,8 @@ public class ShopScene : MonoBehaviour, OnButtonClickListener
 			{
 				if(i!=buttonId)
 				{
-					UISprite uiSprite2 = buttonHeaders[i].GetComponent<UISprite>();
-					uiSprite2.spriteName = "button" + i + "x";
+					UISprite otherSprite = buttonHeaders[i].GetComponent<UISprite>();
+					otherSprite.spriteName = "button" + i + "x";
 					buttonHeaders[i].GetComponent<UIButton>().normalSprite = "button"+i+"x";
 				}
 			}

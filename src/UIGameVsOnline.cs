@@ -24,15 +24,15 @@ public class UIGameVsOnline : MonoBehaviour
 
 	void Update()
 	{
-		ItemManager im = ItemManager.Instance();
-		if (im != null)
+		ItemManager itemManager = ItemManager.Instance();
+		if (itemManager != null)
 		{
-			playerHeadA.spriteName = "head" + im.GetIconIndex(0);
+			playerHeadA.spriteName = "head" + itemManager.GetIconIndex(Var.PLAYER_TYPE_ME);
 			playerHeadB.spriteName = "head" + zenradex.CCPlayer.GetOpponent().IconIndex;
-			playerLevelA.text = "Lv." + im.GetLevel(0);
-			playerLevelB.text = "Lv." + im.GetLevel(1);
-			playerNameA.text = im.GetName(0);
-			playerNameB.text = im.GetName(1);	
+			playerLevelA.text = "Lv." + itemManager.GetLevel(Var.PLAYER_TYPE_ME);
+			playerLevelB.text = "Lv." + itemManager.GetLevel(1);
+			playerNameA.text = itemManager.GetName(Var.PLAYER_TYPE_ME);
+			playerNameB.text = itemManager.GetName(1);	
 		}	
 	}
 }

@@ -81,18 +81,18 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
                 if (task != null && !im.IsTaskAwardCollected(task.id))
                 {
                     int process = -1;
-                    if (task.id_big == 13)
+                    if (task.id_big == Var.ACHIEVEMENT_TYPE_LOGIN_DAYS)
                         process = GameVar.GetMaxLoginDays();
-                    else if (task.id_big == 12)
+                    else if (task.id_big == Var.ACHIEVEMENT_TYPE_LEVEL)
                         process = im.GetLevel(0);
-                    else if (task.id_big == 10)
+                    else if (task.id_big == Var.ACHIEVEMENT_TYPE_WINS)
                         process = im.GetPlayer(0).wins;
-                    else if (task.id_big == 11)
+                    else if (task.id_big == Var.ACHIEVEMENT_TYPE_WINS_STREAK)
                         process = im.GetPlayer(0).max_win_streak;
-                    else if (task.id_big <= 5 && task.id_big >= 1)
-                        process = GameVar.GetScenePlayCount(task.id_big - 1);
-                    else if (task.id_big <= 9 && task.id_big >= 6)
-                        process = GameVar.GetRingCount(task.id_big - 6 + 8);
+                    else if (task.id_big <= Var.ACHIEVEMENT_TYPE_SCENE_4 && task.id_big >= Var.ACHIEVEMENT_TYPE_SCENE_0)
+                        process = GameVar.GetScenePlayCount(task.id_big - Var.ACHIEVEMENT_TYPE_SCENE_0);
+                    else if (task.id_big <= Var.ACHIEVEMENT_TYPE_RING11 && task.id_big >= Var.ACHIEVEMENT_TYPE_RING8)
+                        process = GameVar.GetRingCount(task.id_big - Var.ACHIEVEMENT_TYPE_RING8 + 8);
                     if (process >= task.count)
                         return true;
                 }
@@ -145,8 +145,8 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
 				}
 				else
 				{
-					int unlockedMapId = GameVar.GetBowEquipIndex();
-					int distanceM = Var.bowDistance[unlockedMapId];	
+					int bowIndex = GameVar.GetBowEquipIndex();
+					int distanceM = Var.bowDistance[bowIndex];	
                     if(distanceM < map.Distance)
                     {
                         levelScene.WarnDistance();
@@ -167,7 +167,7 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
 				is_showing_achievements = true;
 				dialogAchivements.gameObject.SetActive(true);
 				break;
-			case -100:
+			case Var.BUTTON_ID_BACK:
 				if (dialogAchivements.gameObject.active)
 					GameHelper.DismissDialog(dialogAchivements);
 				else if (stageCurrent == STAGE_SELECT)
@@ -270,7 +270,7 @@ public class VsOnlineStageManager : MonoBehaviour, OnButtonClickListener {
 			timeCounting += Time.deltaTime;
 			if (timeCounting > TIME_MAX_MATCHING)
 			{
-				OnButtonClick(-100);
+				OnButtonClick(Var.BUTTON_ID_BACK);
 			}
         }
         else if (is_showing_achievements)

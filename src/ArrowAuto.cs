@@ -122,9 +122,9 @@ public class ArrowAuto : MonoBehaviour
 		if (this.interpolator != null)
 		{
 			this.interpolator.Update();
-			float num = this.interpolator.Get();
-			base.transform.position = Vector3.Lerp(this.startPos, this.endPos, num);
-			if (num >= 1f)
+			float progress = this.interpolator.Get();
+			base.transform.position = Vector3.Lerp(this.startPos, this.endPos, progress);
+			if (progress >= 1f)
 			{
 				EventDelegate.Execute(this.onFinished);
 				this.onFinished.Clear();

@@ -53,16 +53,16 @@ public class ArrowTypeChanger : MonoBehaviour
 		{
 			return null;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.arrows[this.arrowIndex]) as GameObject;
-		gameObject.layer = layer;
-		gameObject.transform.parent = parent;
-		gameObject.transform.localPosition = localPosition;
+		GameObject newArrow = UnityEngine.Object.Instantiate(this.arrows[this.arrowIndex]) as GameObject;
+		newArrow.layer = layer;
+		newArrow.transform.parent = parent;
+		newArrow.transform.localPosition = localPosition;
 		// The rotation is set to -90 about z, not copied from the old arrow.
-		gameObject.transform.localEulerAngles = new Vector3(0f, 0f, -90f);
-		gameObject.transform.localScale = localScale;
-		gameObject.SetActiveRecursively(active);
-		this.arrowDefault = gameObject;
-		return gameObject;
+		newArrow.transform.localEulerAngles = new Vector3(0f, 0f, -90f);
+		newArrow.transform.localScale = localScale;
+		newArrow.SetActiveRecursively(active);
+		this.arrowDefault = newArrow;
+		return newArrow;
 	}
 
 	/// <summary>

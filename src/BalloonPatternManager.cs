@@ -33,9 +33,9 @@ public class BalloonPatternManager : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		this.patterX = new float[3][];
-		this.patterY = new float[3][];
-		for (int i = 0; i < 3; i++)
+		this.patterX = new float[PATTERNCOUNT][];
+		this.patterY = new float[PATTERNCOUNT][];
+		for (int i = 0; i < PATTERNCOUNT; i++)
 		{
 			switch (i)
 			{
@@ -129,11 +129,11 @@ public class BalloonPatternManager : MonoBehaviour
 	{
 		if (!this.iscreatetabel)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.table) as GameObject;
-			gameObject.transform.parent = base.transform.parent;
-			gameObject.transform.localPosition = new Vector3(0f, 0f, -10f);
-			gameObject.transform.localEulerAngles = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
+			GameObject tableObject = UnityEngine.Object.Instantiate(this.table) as GameObject;
+			tableObject.transform.parent = base.transform.parent;
+			tableObject.transform.localPosition = new Vector3(0f, 0f, -10f);
+			tableObject.transform.localEulerAngles = Vector3.zero;
+			tableObject.transform.localScale = Vector3.one;
 			this.iscreatetabel = true;
 		}
 		// Destroy takes effect at the end of the frame, so the old balloons still count as
@@ -142,21 +142,21 @@ public class BalloonPatternManager : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(base.transform.GetChild(i).gameObject);
 		}
-		int num = UnityEngine.Random.Range(0, 3);
+		int patternIndex = UnityEngine.Random.Range(0, PATTERNCOUNT);
 		this.ShuffleIds();
 		// ids has nine entries, so a layout with more slots would run past it.
-		for (int j = 0; j < this.patterX[num].Length; j++)
+		for (int j = 0; j < this.patterX[patternIndex].Length; j++)
 		{
-			int num2 = this.ids[j];
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(this.balloonPrefabs[num2]) as GameObject;
-			gameObject2.transform.parent = base.transform;
-			gameObject2.transform.localPosition = new Vector3(0f, 0f, -10f);
-			gameObject2.transform.localScale = Vector3.one * 4f;
+			int prefabIndex = this.ids[j];
+			GameObject balloon = UnityEngine.Object.Instantiate(this.balloonPrefabs[prefabIndex]) as GameObject;
+			balloon.transform.parent = base.transform;
+			balloon.transform.localPosition = new Vector3(0f, 0f, -10f);
+			balloon.transform.localScale = Vector3.one * 4f;
 			// y is raised by 0.22, e.g. the bottom row at -0.3 ends at -0.08.
-			gameObject2.GetComponent<BalloonEffect>().SetInitPosition(this.patterX[num][j], this.patterY[num][j] + 0.22f, -10f);
-			gameObject2.GetComponentInChildren<DestroyByContract>().Init(this.playerAiming, this.soundManager);
+			balloon.GetComponent<BalloonEffect>().SetInitPosition(this.patterX[patternIndex][j], this.patterY[patternIndex][j] + 0.22f, -10f);
+			balloon.GetComponentInChildren<DestroyByContract>().Init(this.playerAiming, this.soundManager);
 		}
-		return this.patterX[num].Length;
+		return this.patterX[patternIndex].Length;
 	}
 
 	/// <summary>
@@ -166,10 +166,10 @@ public class BalloonPatternManager : MonoBehaviour
 	{
 		for (int i = 0; i < 9; i++)
 		{
-			int num = UnityEngine.Random.Range(0, 9);
-			int num2 = this.ids[num];
-			this.ids[num] = this.ids[i];
-			this.ids[i] = num2;
+			int swapIndex = UnityEngine.Random.Range(0, 9);
+			int swappedId = this.ids[swapIndex];
+			this.ids[swapIndex] = this.ids[i];
+			this.ids[i] = swappedId;
 		}
 	}
 }

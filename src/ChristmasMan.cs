@@ -25,9 +25,9 @@ public class ChristmasMan : MonoBehaviour {
 	void Update () {
 		time += Time.deltaTime;
 		if (time >= timeDelay) {
-			float pos = (time - timeDelay) * speed;
-			transform.position = Vector3.Lerp(startPos, endPos, pos);
-			if (pos > 1f) {
+			float progress = (time - timeDelay) * speed;
+			transform.position = Vector3.Lerp(startPos, endPos, progress);
+			if (progress > 1f) {
 				timeDelta -= Time.deltaTime;
 				if (timeDelta < 0) {
 					timeDelta = 3f + Random.value;

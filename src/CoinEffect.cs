@@ -51,12 +51,12 @@ public class CoinEffect : MonoBehaviour {
 	}
 	
 	void ShowCoinX (bool upper) {
-		GameObject obj = Instantiate(coinPrefab) as GameObject;
-		obj.transform.parent = transform;
-		obj.transform.rotation = Quaternion.identity;
-		obj.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
+		GameObject coin = Instantiate(coinPrefab) as GameObject;
+		coin.transform.parent = transform;
+		coin.transform.rotation = Quaternion.identity;
+		coin.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
 		
-		TweenPosition tweenPos = obj.GetComponent<TweenPosition>();
+		TweenPosition tweenPos = coin.GetComponent<TweenPosition>();
 		tweenPos.enabled = true;
 		if (isAdding) {
 			tweenPos.from = upper ? transformUpper.localPosition : transformLower.localPosition;
@@ -70,7 +70,7 @@ public class CoinEffect : MonoBehaviour {
 		tweenPos.ResetToBeginning();
 		tweenPos.PlayForward();
 		
-		TweenAlpha tweenAlpha = obj.GetComponent<TweenAlpha>();
+		TweenAlpha tweenAlpha = coin.GetComponent<TweenAlpha>();
 		tweenAlpha.enabled = true;
 		tweenAlpha.duration = 0.1f;
 		tweenAlpha.delay = 0.4f;

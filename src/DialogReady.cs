@@ -78,8 +78,7 @@ public class DialogReady : MonoBehaviour,OnButtonClickListener {
 		Gift.gameObject.SetActive(false);
 		// The integer Random.Range excludes its max, so the id is 1 to 9. Var.arrowStability and
 		// the arrow changer must cover those ids.
-		int length = UnityEngine.Random.Range(1,10);
-		Try_ArrowId = length;
+		Try_ArrowId = UnityEngine.Random.Range(1,10);
 		
 		ReadyArrow.gameObject.SetActiveRecursively(true);
 		property.SetActiveRecursively(true);

@@ -6,8 +6,8 @@ public class EffectCloud : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector2 off = renderer.material.mainTextureOffset;
-		Vector2 no = new Vector2(off.x + 0.00008f * speed, off.y);
-		renderer.material.SetTextureOffset("_MainTex", no);	
+		Vector2 offset = renderer.material.mainTextureOffset;
+		Vector2 newOffset = new Vector2(offset.x + 0.00008f * speed, offset.y);
+		renderer.material.SetTextureOffset("_MainTex", newOffset);	
 	}
 }

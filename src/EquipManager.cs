@@ -11,10 +11,10 @@ public class EquipManager : MonoBehaviour {
 	private float[] progressSpriteAmount3 = null;
 	
 	private string[] spriteNames = null;
-	private int difficultyLevel = -1;
+	private int selectedIndex = -1;
 	
 	private void ChangeText(){
-		text.text = spriteNames[difficultyLevel];
+		text.text = spriteNames[selectedIndex];
 		actionText.from = 0.0f;		
 		actionText.to = 1.0f;
 		
@@ -25,7 +25,7 @@ public class EquipManager : MonoBehaviour {
 	
 	public void SetIndex(int level)
 	{
-		difficultyLevel = level;
+		selectedIndex = level;
 		for(int i=0; i<sprites.Length; i++)
 			sprites[i].spriteName = "dot_black";
 		
@@ -67,11 +67,11 @@ public class EquipManager : MonoBehaviour {
 			
 	}
 	
-	public void SetProgressSpriteAmount(float[] aa, float[] bb, float[] cc)
+	public void SetProgressSpriteAmount(float[] amounts1, float[] amounts2, float[] amounts3)
 	{
-		progressSpriteAmount1 = aa;
-		progressSpriteAmount2 = bb;
-		progressSpriteAmount3 = cc;
+		progressSpriteAmount1 = amounts1;
+		progressSpriteAmount2 = amounts2;
+		progressSpriteAmount3 = amounts3;
 	}
 	
 	public void SetTextNames(string[] names)

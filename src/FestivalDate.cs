@@ -21,17 +21,17 @@ public class FestivalDate : IComparable
 			is_festival = false;
 	}
 	
-	public int CompareTo(object yy)
+	public int CompareTo(object obj)
 	{
-	    FestivalDate b = (yy as FestivalDate);
+	    FestivalDate other = (obj as FestivalDate);
 
 	    // 축제중인 것이 상위로 올라감.
-		if ( is_festival && b.is_festival == false )
+		if ( is_festival && other.is_festival == false )
 			return -1;
                 
 		// 둘 다 축제중이거나 둘 다 아니라면 index 값에 따라 이르게 배포되는 것을 상위로 올림. 
-		if ( is_festival || b.is_festival == false )  
-			return index.CompareTo(b.index);
+		if ( is_festival || other.is_festival == false )  
+			return index.CompareTo(other.index);
 			     
 	    return 1;
 	}

@@ -9,12 +9,12 @@ public class LightingMappingAdd : MonoBehaviour {
  
 	void Awake () 
 	{
-        LightmapData[] a = new LightmapData[] { new LightmapData() };
-		LightmapData tLightmap = a[0];
+        LightmapData[] lightmaps = new LightmapData[] { new LightmapData() };
+		LightmapData tLightmap = lightmaps[0];
 		tLightmap.lightmapFar = Resources.Load("LightmapFar-0") as Texture2D;
 		
-		a[0] = tLightmap;
-        LightmapSettings.lightmaps = a;
+		lightmaps[0] = tLightmap;
+        LightmapSettings.lightmaps = lightmaps;
 	}
 	
 }

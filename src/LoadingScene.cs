@@ -13,7 +13,7 @@ public class LoadingScene : MonoBehaviour
 
     private IEnumerator Loading(int sceneId)
     {
-        yield return (object)new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
         Application.LoadLevelAsync(sceneId);
         yield return null;
     }

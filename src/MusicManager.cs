@@ -112,33 +112,33 @@ public class MusicManager : MonoBehaviour
 			base.audio.Stop();
 			return;
 		}
-		bool flag = false;
+		bool isSameTrack = false;
 		switch (Application.loadedLevel)
 		{
 		case 1:
 		case 2:
-			flag = LoadMusic(-1);
+			isSameTrack = LoadMusic(-1);
 			break;
 		case 3:
 			if (GameVar.gameMode == GameMode.Single)
 			{
-				flag = LoadMusic(GameVar.levelBig);
+				isSameTrack = LoadMusic(GameVar.levelBig);
 				break;
 			}
 			if (GameVar.gameMode == GameMode.Vs)
 			{
-				flag = LoadMusic(1);
+				isSameTrack = LoadMusic(1);
 				break;
 			}
 			if (GameVar.gameMode == GameMode.Reward)
 			{
-				flag = LoadMusic(3);
+				isSameTrack = LoadMusic(3);
 			}
 			break;
 		}
 		// Plays only when the clip changed or playback stopped, so an unchanged track continues
 		// without restarting.
-		if (!flag || !base.audio.isPlaying)
+		if (!isSameTrack || !base.audio.isPlaying)
 		{
 			base.audio.Play();
 		}

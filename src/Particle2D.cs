@@ -15,7 +15,7 @@ public class Particle2D : MonoBehaviour
 	public float speedX = 0.18f;
 
 	private bool bPrepared;
-	private long d;
+	private long spawnElapsed;
 
 	public GameObject particlePrefab;
 
@@ -58,8 +58,8 @@ public class Particle2D : MonoBehaviour
 	}
 
 	public Element CreateElement () {
-		GameObject obj = (GameObject) Object.Instantiate (particlePrefab);
-		return obj.GetComponent<Element> ();
+		GameObject particle = (GameObject) Object.Instantiate (particlePrefab);
+		return particle.GetComponent<Element> ();
 	}
 
 	public void DeleteAt (int i) {
@@ -119,10 +119,10 @@ public class Particle2D : MonoBehaviour
 			}
 		}
 
-		d += timeSpan;
+		spawnElapsed += timeSpan;
 
-		while (d >= frequency) {
-			d -= frequency;
+		while (spawnElapsed >= frequency) {
+			spawnElapsed -= frequency;
 
 			Element e = Alloc ();
 			if (e != null) {

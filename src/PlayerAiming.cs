@@ -42,7 +42,7 @@ public class PlayerAiming : MonoBehaviour {
     private Vector3 lastAimPosition;
     private Vector3 targetAimPosition;
     private Vector3 targetAimAdjustPosition;
-    private Vector3 targetAimSpeed;
+    private Vector3 missArrowVelocity;
     
     public float flyingSpeed = 1.2f;
     public float speedRange = 20f;
@@ -50,7 +50,7 @@ public class PlayerAiming : MonoBehaviour {
     public float touchScaleRange = 400f;
     private Vector3 startArrowPosition;
     private float timer;
-    private float timerxxx;
+    private float timerVsOnlineTotal;
     private float arrowYOffset;
     private bool showResulted = false;
     private bool isHitGround;
@@ -246,11 +246,11 @@ public class PlayerAiming : MonoBehaviour {
         arrowAuto.gameController = gameController;
         if (GameVar.gameMode == GameMode.Reward || GameVar.gameMode == GameMode.Gift)
         {
-            arrowAuto.SetOffset(-1, targetAimSpeed);
+            arrowAuto.SetOffset(-1, missArrowVelocity);
         }
         else
         {
-            arrowAuto.SetOffset(score, targetAimSpeed);
+            arrowAuto.SetOffset(score, missArrowVelocity);
         }
         Transform arrow_tail = arrow.transform.Find("arrowTail");
         arrow_tail.gameObject.layer = 0;
@@ -348,7 +348,7 @@ public class PlayerAiming : MonoBehaviour {
         int scale = gameController.GetRewardCoinScale();
         if (GameVar.gameMode == GameMode.Gift)
         {
-            if (color == 0 || color == 2 || color == 1)
+            if (color == DestroyByContract.COLOR_RED || color == DestroyByContract.COLOR_GREEN || color == DestroyByContract.COLOR_YELLOW)
             {
                 score = 8 * scale;
             }
@@ -359,15 +359,15 @@ public class PlayerAiming : MonoBehaviour {
         }
         else
         {
-            if (color == 0)
+            if (color == DestroyByContract.COLOR_RED)
             {
                 score = 5 * scale;
             }
-            else if (color == 1)
+            else if (color == DestroyByContract.COLOR_YELLOW)
             {
                 score = 2 * scale;
             }
-            else if (color == 2)
+            else if (color == DestroyByContract.COLOR_GREEN)
             {
                 score = 1 * scale;
             }
@@ -567,17 +567,17 @@ public class PlayerAiming : MonoBehaviour {
         isOpponentTurn = false;
         timer_vsonline = 0f;
         timer = 0f;
-        timerxxx = 0f;
+        timerVsOnlineTotal = 0f;
         textConnectionIsSlow.SetActiveRecursively(false);
         Reset();
         DestroyAndDestoryArrows();
         if (GameVar.gameMode == GameMode.VsOnline)
         {
-            TIME_TOTAL = 25f;
+            TIME_TOTAL = Var.TIME_VS_ONLINE;
         }
         else
         {
-            TIME_TOTAL = 10f;
+            TIME_TOTAL = Var.TIME_NORMAL;
         }
     }
 
@@ -693,8 +693,8 @@ public class PlayerAiming : MonoBehaviour {
         if (use)
         {
             equipBowIndex = GameVar.GetBowEquipIndex() + 1;
-            float r = equipBowIndex >= 7 ? 1.5f : Var.bowAimSpeedRatio[equipBowIndex];
-            aimTargetSpeed = r * 10f;
+            float speedRatio = equipBowIndex >= 7 ? 1.5f : Var.bowAimSpeedRatio[equipBowIndex];
+            aimTargetSpeed = speedRatio * 10f;
         }
     }
 
@@ -800,7 +800,7 @@ public class PlayerAiming : MonoBehaviour {
     private void ShowResult(Vector3 aimPos)
     {
         showResulted = true;
-        int _isThankYou = 0;
+        int centerShotBonus = 0;
         if (GameVar.gameMode == GameMode.Reward || GameVar.gameMode == GameMode.Gift)
         {
             if (score <= 0)
@@ -823,7 +823,7 @@ public class PlayerAiming : MonoBehaviour {
         {
             shoot_result.text = "12";
             shoot_result.transform.FindChild("icon").gameObject.SetActive(false);
-            _isThankYou = 2;
+            centerShotBonus = 2;
         }
         else
         {
@@ -835,14 +835,14 @@ public class PlayerAiming : MonoBehaviour {
         if (hasEquipStabilizer)
         {
             hasEquipStabilizer = false;
-            GameVar.SetEquipStatus(2, 2, 0);
+            GameVar.SetEquipStatus(2, Var.EQUIP_STABILITY_INDEX, 0);
             ChangeBowIndex(GameVar.GetBowEquipIndex());
         }
 
         if (hasEquipNavigator)
         {
             hasEquipNavigator = false;
-            GameVar.SetEquipStatus(2, 1, 0);
+            GameVar.SetEquipStatus(2, Var.EQUIP_NAVIGATOR_INDEX, 0);
         }
 
         shoot_result.gameObject.active = true;
@@ -858,7 +858,7 @@ public class PlayerAiming : MonoBehaviour {
         tweenAlpha.PlayForward();
         tweenScale.PlayForward();
 
-        GameVar.SetTwoScoreArray(gameController.IsMyTurn(), GameVar.roundIndex, score + _isThankYou);
+        GameVar.SetTwoScoreArray(gameController.IsMyTurn(), GameVar.roundIndex, score + centerShotBonus);
     }
 
     private Vector3 GetWorldPos()
@@ -896,16 +896,16 @@ public class PlayerAiming : MonoBehaviour {
         }
     }
 
-    private void ProcessHit(GameObject _obj)
+    private void ProcessHit(GameObject hitObject)
     {
-        if (_obj != null)
+        if (hitObject != null)
         {
             if (GameVar.gameMode == GameMode.Gift || GameVar.gameMode == GameMode.Reward)
             {
-                DestroyByContract _isContractObj = _obj.GetComponent<DestroyByContract>();
-                if (_isContractObj != null)
+                DestroyByContract contract = hitObject.GetComponent<DestroyByContract>();
+                if (contract != null)
                 {
-                    _isContractObj.ShootReward();
+                    contract.ShootReward();
                 }
                 else
                 {
@@ -914,7 +914,7 @@ public class PlayerAiming : MonoBehaviour {
             }
             else
             {
-                 string _name = _obj.name;
+                 string _name = hitObject.name;
                  Debug.Log("_name==============="+_name);
                  if (!_name.Contains("neikuang"))
                  {
@@ -1051,7 +1051,7 @@ public class PlayerAiming : MonoBehaviour {
                 {
                     flyingEffect = 2;
                 }
-                targetAimSpeed = 0.3f * (targetAimAdjustPosition - startArrowPosition) / flySpeed2;
+                missArrowVelocity = 0.3f * (targetAimAdjustPosition - startArrowPosition) / flySpeed2;
                 if (targetAimAdjustPosition.y < 0f)
                 {
                     float t = startArrowPosition.y / (startArrowPosition.y - targetAimAdjustPosition.y);
@@ -1180,7 +1180,7 @@ public class PlayerAiming : MonoBehaviour {
             {
                 timer = 0;
             }
-            timerxxx += Time.deltaTime;
+            timerVsOnlineTotal += Time.deltaTime;
         }
         else
         {
@@ -1378,7 +1378,7 @@ public class PlayerAiming : MonoBehaviour {
                     }
                     else
                     {
-                        arrowTransform.position = arrowTransform.position + Time.deltaTime * targetAimSpeed;
+                        arrowTransform.position = arrowTransform.position + Time.deltaTime * missArrowVelocity;
                         arrowFollowSecondRotator.enabled = true;
                     }
                     arrowTransform.gameObject.SetActiveRecursively(false);
@@ -1395,8 +1395,7 @@ public class PlayerAiming : MonoBehaviour {
                 timeDeadFloating -= Time.deltaTime;
                 if (GameVar.gameMode == GameMode.VsOnline && timeDeadFloating < 0f)
                 {
-                    int _result = GameVar.CalcuGameResult();
-                    GameVar.gameResult = _result;
+                    GameVar.gameResult = GameVar.CalcuGameResult();
 
                     if (GameVar.gameResult != -1)
                     {
@@ -1444,8 +1443,7 @@ public class PlayerAiming : MonoBehaviour {
                 timeDeadFloating -= Time.deltaTime;
                 if (GameVar.gameMode == GameMode.VsOnline && timeDeadFloating < 0f)
                 {
-                    int _result = GameVar.CalcuGameResult();
-                    GameVar.gameResult = _result;
+                    GameVar.gameResult = GameVar.CalcuGameResult();
 
                     if (GameVar.gameResult != -1)
                     {
@@ -1502,13 +1500,13 @@ public class PlayerAiming : MonoBehaviour {
                 aimTargetVelocity = new Vector3(Random.Range(-_range, _range), Random.Range(-_range, _range), 0f);
                 UpdateArrowDirection(0.5f);
             }
-            else if (GameVar.pvpType == 1)
+            else if (GameVar.pvpType == Var.PVP_TYPE_AIMING)
             {
                 ChangeArrowIndex(GameVar.pvpArrowIndex);
                 transform.localEulerAngles = Vector3.Lerp(transform.localEulerAngles, GameVar.pvpAimPos, Time.deltaTime);
                 GameVar.pvpType = -1;
             }
-            else if (GameVar.pvpType == 2)
+            else if (GameVar.pvpType == Var.PVP_TYPE_SHOOT)
             {
                 ChangeArrowIndex(GameVar.pvpArrowIndex);
                 StartFire();
@@ -1527,8 +1525,7 @@ public class PlayerAiming : MonoBehaviour {
         timeDeadFloating -= Time.deltaTime;
         if (GameVar.gameMode == GameMode.VsOnline && timeDeadFloating < 0f)
         {
-            int _result = GameVar.CalcuGameResult();
-            GameVar.gameResult = _result;
+            GameVar.gameResult = GameVar.CalcuGameResult();
 
             if (GameVar.gameResult != -1)
             {
@@ -1571,8 +1568,7 @@ public class PlayerAiming : MonoBehaviour {
     private IEnumerator CheckPvpDeadResult()
     {
         yield return new WaitForSeconds(2.0f);
-        int _result = GameVar.CalcuGameResult();
-        GameVar.gameResult = _result;
+        GameVar.gameResult = GameVar.CalcuGameResult();
         if (GameVar.gameResult != -1)
         {
             gameController.CheckGameEnd();
@@ -1730,7 +1726,7 @@ public class PlayerAiming : MonoBehaviour {
         {
             if (arrow != null)
             {
-                arrow.GetComponent<ArrowAuto>().SetOffset(score, targetAimSpeed);
+                arrow.GetComponent<ArrowAuto>().SetOffset(score, missArrowVelocity);
             }
         }
         if (score != -1)

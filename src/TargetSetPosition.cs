@@ -45,37 +45,37 @@ public class TargetSetPosition : MonoBehaviour {
 	public void SetDanKongPos(Vector3 _pos)
 	{
 
-		int _idx = 0;
-		List<int> listtemp = new List<int>();
+		int pick = 0;
+		List<int> freeIndexes = new List<int>();
 		for(int i = 0; i < list_dankong.Count; i++)
 		{
 			if(list_dankong[i].activeSelf == false)
 			{
-				listtemp.Add(i);
+				freeIndexes.Add(i);
 			}
 
 		}
 
 		// Every hole in use (or none at all): no new one.
-		if(listtemp.Count == 0)
+		if(freeIndexes.Count == 0)
 			return;
-		_idx = UnityEngine.Random.Range(0, listtemp.Count);
-		if(_idx >= listtemp.Count)
-			_idx = listtemp.Count - 1;
+		pick = UnityEngine.Random.Range(0, freeIndexes.Count);
+		if(pick >= freeIndexes.Count)
+			pick = freeIndexes.Count - 1;
 		
 
-		int _idx2 = listtemp[_idx];
-		if(_idx2 < 0)
-			_idx2 = 0;
-		if(_idx2 >= list_dankong.Count)
-			_idx2 = list_dankong.Count - 1;
+		int holeIndex = freeIndexes[pick];
+		if(holeIndex < 0)
+			holeIndex = 0;
+		if(holeIndex >= list_dankong.Count)
+			holeIndex = list_dankong.Count - 1;
 
 
-		list_dankong[_idx2].SetActive(true);
+		list_dankong[holeIndex].SetActive(true);
 
-		float fz = list_dankong[_idx2].transform.position.z;
-		list_dankong[_idx2].transform.position = new Vector3(_pos.x, _pos.y, fz);
-		Debug.Log("_idx2==============" + _idx2);
+		float fz = list_dankong[holeIndex].transform.position.z;
+		list_dankong[holeIndex].transform.position = new Vector3(_pos.x, _pos.y, fz);
+		Debug.Log("_idx2==============" + holeIndex);
 	}
 
     //初始化Target的位置

@@ -17,7 +17,7 @@ public class TcpClient
     static string addressDns = "game-server.example";
     static int port = 5678;
 
-    TcpThreadReceiving st;
+    TcpThreadReceiving receiver;
     bool isUseDns = true;  //使用dns 还是地址，2012/07/01
 
     Socket mSocket;
@@ -36,8 +36,8 @@ public class TcpClient
     {
         try
         {
-            if (st != null)
-                st.quit();
+            if (receiver != null)
+                receiver.quit();
         }
         catch (System.Exception e)
         {
@@ -52,7 +52,7 @@ public class TcpClient
         {
             Debug.Log(e.Message);
         }
-        st = null;
+        receiver = null;
         receivingThread = null;
         mSocket = null;
     }
@@ -70,8 +70,8 @@ public class TcpClient
             }
             try
             {
-                if (st != null)
-                    st.quit();
+                if (receiver != null)
+                    receiver.quit();
                 if (receivingThread != null)
                     receivingThread.Abort();
 
@@ -92,20 +92,20 @@ public class TcpClient
             mSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			if (!isUseDns)
             {
-                IPEndPoint localEP = new IPEndPoint(IPAddress.Parse(address), port);
-                mSocket.Connect(localEP);
+                IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(address), port);
+                mSocket.Connect(remoteEP);
             }
             else
             {
 
                 IPAddress[] addresses = Dns.GetHostEntry(addressDns).AddressList;
-                System.Random r = new System.Random();
-                IPEndPoint localEP = new IPEndPoint(addresses[r.Next(0, addresses.Length)], port); 
-                mSocket.Connect(localEP);
+                System.Random random = new System.Random();
+                IPEndPoint remoteEP = new IPEndPoint(addresses[random.Next(0, addresses.Length)], port); 
+                mSocket.Connect(remoteEP);
             }
 
-            st = new TcpThreadReceiving(mSocket, callback);
-			receivingThread = new Thread(st.run);
+            receiver = new TcpThreadReceiving(mSocket, callback);
+			receivingThread = new Thread(receiver.run);
             receivingThread.Start();
             return true;
         }
@@ -120,8 +120,8 @@ public class TcpClient
     {
         try
         {
-            if (st != null)
-                st.quit();
+            if (receiver != null)
+                receiver.quit();
             if (receivingThread != null)
                 receivingThread.Abort();
             
@@ -139,7 +139,7 @@ public class TcpClient
         {
             Debug.Log(e.Message);
         }
-        st = null;
+        receiver = null;
         receivingThread = null;
         mSocket = null;
         

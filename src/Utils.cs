@@ -13,26 +13,26 @@ public class Utils
 		{
 			return "-" + FormatLongToString(-(long)value);
 		}
-		string empty = string.Empty;
+		string result = string.Empty;
 		if (value != 0)
 		{
-			string str = string.Empty;
-			int num = 0;
+			string reversed = string.Empty;
+			int digitCount = 0;
 			while (value > 0)
 			{
-				if (num != 0 && num % 3 == 0)
+				if (digitCount != 0 && digitCount % 3 == 0)
 				{
-					str = string.Concat(str, ',');
+					reversed = string.Concat(reversed, ',');
 				}
-				str = string.Concat(str, value % 10);
+				reversed = string.Concat(reversed, value % 10);
 				value = value / 10;
-				num++;
+				digitCount++;
 			}
-			for (int i = str.Length - 1; i >= 0; i--)
+			for (int i = reversed.Length - 1; i >= 0; i--)
 			{
-				empty = string.Concat(empty, str[i]);
+				result = string.Concat(result, reversed[i]);
 			}
-			return empty;
+			return result;
 		}
 		else
 		{
@@ -46,26 +46,26 @@ public class Utils
 		{
 			return "-" + FormatLongToString(-value);
 		}
-		string empty = string.Empty;
-		if (value != (long)0)
+		string result = string.Empty;
+		if (value != 0)
 		{
-			string str = string.Empty;
-			int num = 0;
-			while (value > (long)0)
+			string reversed = string.Empty;
+			int digitCount = 0;
+			while (value > 0)
 			{
-				if (num != 0 && num % 3 == 0)
+				if (digitCount != 0 && digitCount % 3 == 0)
 				{
-					str = string.Concat(str, ',');
+					reversed = string.Concat(reversed, ',');
 				}
-				str = string.Concat(str, value % (long)10);
-				value = value / (long)10;
-				num++;
+				reversed = string.Concat(reversed, value % 10);
+				value = value / 10;
+				digitCount++;
 			}
-			for (int i = str.Length - 1; i >= 0; i--)
+			for (int i = reversed.Length - 1; i >= 0; i--)
 			{
-				empty = string.Concat(empty, str[i]);
+				result = string.Concat(result, reversed[i]);
 			}
-			return empty;
+			return result;
 		}
 		else
 		{
@@ -75,117 +75,117 @@ public class Utils
 
 	public static string FormatTimeInt(int time)
 	{
-		string empty = string.Empty;
+		string result = string.Empty;
 		time = time % 3600;
-		int num = time / 60;
-		int num1 = time % 60;
-		if (num < 10)
+		int minutes = time / 60;
+		int seconds = time % 60;
+		if (minutes < 10)
 		{
-			empty = string.Concat(string.Concat(empty, "0"), num);
+			result = string.Concat(string.Concat(result, "0"), minutes);
 		}
 		else
 		{
-			empty = string.Concat(empty, num);
+			result = string.Concat(result, minutes);
 		}
-		empty = string.Concat(empty, ':');
-		if (num1 >= 10)
+		result = string.Concat(result, ':');
+		if (seconds >= 10)
 		{
-			return string.Concat(empty, num1);
+			return string.Concat(result, seconds);
 		}
 		else
 		{
-			return string.Concat(string.Concat(empty, "0"), num1);
+			return string.Concat(string.Concat(result, "0"), seconds);
 		}
 	}
 
 	public static string FormatTimeLong(long time)
 	{
-		string str = string.Empty;
-		long num = time / (long)3600;
-		time = time % (long)3600;
-		long num1 = time / (long)60;
-		long num2 = time % (long)60;
-		if (num < (long)10)
+		string result = string.Empty;
+		long hours = time / 3600;
+		time = time % 3600;
+		long minutes = time / 60;
+		long seconds = time % 60;
+		if (hours < 10)
 		{
-			str = string.Concat(string.Concat(str, "0"), num);
+			result = string.Concat(string.Concat(result, "0"), hours);
 		}
 		else
 		{
-			str = string.Concat(str, num);
+			result = string.Concat(result, hours);
 		}
-		str = string.Concat(str, ":");
-		if (num1 < (long)10)
+		result = string.Concat(result, ":");
+		if (minutes < 10)
 		{
-			str = string.Concat(string.Concat(str, "0"), num1);
-		}
-		else
-		{
-			str = string.Concat(str, num1);
-		}
-		str = string.Concat(str, ':');
-		if (num2 >= (long)10)
-		{
-			return string.Concat(str, num2);
+			result = string.Concat(string.Concat(result, "0"), minutes);
 		}
 		else
 		{
-			return string.Concat(string.Concat(str, "0"), num2);
+			result = string.Concat(result, minutes);
+		}
+		result = string.Concat(result, ':');
+		if (seconds >= 10)
+		{
+			return string.Concat(result, seconds);
+		}
+		else
+		{
+			return string.Concat(string.Concat(result, "0"), seconds);
 		}
 	}
 
 	public static byte[] getBytes(int s, bool asc)
 	{
-		byte[] num = new byte[4];
+		byte[] bytes = new byte[4];
 		if (!asc)
 		{
-			for (int i = 0; i < (int)num.Length; i++)
+			for (int i = 0; i < bytes.Length; i++)
 			{
-				num[i] = (byte)((s & 255));
+				bytes[i] = (byte)((s & 255));
 				s = s >> 8;
 			}
 		}
 		else
 		{
-			for (int j = (int)num.Length - 1; j >= 0; j--)
+			for (int j = bytes.Length - 1; j >= 0; j--)
 			{
-				num[j] = (byte)((s & 255));
+				bytes[j] = (byte)((s & 255));
 				s = s >> 8;
 			}
 		}
-		return num;
+		return bytes;
 	}
 
 	public static byte[] getBytes(long s, bool asc)
 	{
-		byte[] num = new byte[8];
+		byte[] bytes = new byte[8];
 		if (!asc)
 		{
-			for (int i = 0; i < (int)num.Length; i++)
+			for (int i = 0; i < bytes.Length; i++)
 			{
-				num[i] = (byte)((s & (long)255));
+				bytes[i] = (byte)((s & 255));
 				s = s >> 8;
 			}
 		}
 		else
 		{
-			for (int j = (int)num.Length - 1; j >= 0; j--)
+			for (int j = bytes.Length - 1; j >= 0; j--)
 			{
-				num[j] = (byte)((s & (long)255));
+				bytes[j] = (byte)((s & 255));
 				s = s >> 8;
 			}
 		}
-		return num;
+		return bytes;
 	}
 
 	public static void getBytes(int s, bool asc, byte[] buf)
 	{
-		if (buf == null || (int)buf.Length < 4)
+		if (buf == null || buf.Length < 4)
 		{
 			LogUtils.w("getbytes not enough length");
 		}
 		if (!asc)
 		{
-			for (int i = 0; i < (int)buf.Length; i++)
+			for (int i = 0; i < buf.Length; i++)
 			{
 				buf[i] = (byte)((s & 255));
 				s = s >> 8;
@@ -193,7 +193,7 @@ public class Utils
 		}
 		else
 		{
-			for (int j = (int)buf.Length - 1; j >= 0; j--)
+			for (int j = buf.Length - 1; j >= 0; j--)
 			{
 				buf[j] = (byte)((s & 255));
 				s = s >> 8;
@@ -203,23 +203,23 @@ public class Utils
 
 	public static void getBytes(long s, bool asc, byte[] buf)
 	{
-		if (buf == null || (int)buf.Length < 8)
+		if (buf == null || buf.Length < 8)
 		{
 			LogUtils.w("getbytes not enough length");
 		}
 		if (!asc)
 		{
-			for (int i = 0; i < (int)buf.Length; i++)
+			for (int i = 0; i < buf.Length; i++)
 			{
-				buf[i] = (byte)((s & (long)255));
+				buf[i] = (byte)((s & 255));
 				s = s >> 8;
 			}
 		}
 		else
 		{
-			for (int j = (int)buf.Length - 1; j >= 0; j--)
+			for (int j = buf.Length - 1; j >= 0; j--)
 			{
-				buf[j] = (byte)((s & (long)255));
+				buf[j] = (byte)((s & 255));
 				s = s >> 8;
 			}
 		}
@@ -228,51 +228,51 @@ public class Utils
 	public static string GetFloatString(float x)
 	{
 		x = Math.Abs(x);
-		int num = (int)x;
-		string empty = string.Empty;
-		if (num > 0)
+		int digits = (int)x;
+		string result = string.Empty;
+		if (digits > 0)
 		{
-			while (num > 0)
+			while (digits > 0)
 			{
-				empty = string.Concat(empty, num % 10);
-				num = num / 10;
+				result = string.Concat(result, digits % 10);
+				digits = digits / 10;
 			}
-			string str = string.Empty;
-			for (int i = empty.Length - 1; i >= 0; i--)
+			string forward = string.Empty;
+			for (int i = result.Length - 1; i >= 0; i--)
 			{
-				str = string.Concat(str, empty[i]);
+				forward = string.Concat(forward, result[i]);
 			}
-			empty = str;
+			result = forward;
 		}
 		else
 		{
-			empty = string.Concat(empty, '0');
+			result = string.Concat(result, '0');
 		}
-		empty = string.Concat(empty, ".");
-		num = (int)((x - (float)((int)x)) * 10f);
-		return string.Concat(empty, num);
+		result = string.Concat(result, ".");
+		digits = (int)((x - (int)x) * 10f);
+		return string.Concat(result, digits);
 	}
 
 	public static int getInt(byte[] buf, bool asc)
 	{
-		int num = 0;
+		int result = 0;
 		if (!asc)
 		{
-			for (int i = (int)buf.Length - 1; i >= 0; i--)
+			for (int i = buf.Length - 1; i >= 0; i--)
 			{
-				num = num << 8;
-				num = num | buf[i] & 255;
+				result = result << 8;
+				result = result | buf[i] & 255;
 			}
 		}
 		else
 		{
-			for (int j = 0; j < (int)buf.Length; j++)
+			for (int j = 0; j < buf.Length; j++)
 			{
-				num = num << 8;
-				num = num | buf[j] & 255;
+				result = result << 8;
+				result = result | buf[j] & 255;
 			}
 		}
-		return num;
+		return result;
 	}
 
 	public static bool isNull(string x)

@@ -346,9 +346,7 @@ public class Var
         Var.LEVEL_PASS_STAR_COUNT = new int[] { 0, 50, 60, 65, 65 };
         Var.partsPrices = new int[] { 0, 1000, 500, 3000, 4000, 5000 };
         Var.unlockCoins = new int[] { 0, 20000, 40000, 60000, 80000 };
-        int[] numArray = new int[2];
-        numArray[1] = 20000;
-        Var.characterPrices = numArray;
+        Var.characterPrices = new int[] { 0, 20000 };
         Var.sceneNames = new string[] { VersionManage.Instance.SceneName[0], VersionManage.Instance.SceneName[1], VersionManage.Instance.SceneName[2], VersionManage.Instance.SceneName[3], VersionManage.Instance.SceneName[4] };
         Var.vsOppoNames = new string[] { "GALIAZZO", "SIMON", "TOMI", "JAY", "JUSTIN" };
         Var.vsOppoNamesX = new string[] { "Galiazzo", "Simon", "Tomi", "Jay", "Justin" };

@@ -154,8 +154,8 @@ public class WatchVideo : MonoBehaviour {
     /// </summary>
     protected TimeSpan CalculateTime()
     {
-        DateTime span = LastWatchTime;
-        TimeSpan timeleft = span - DateTime.UtcNow;
+        DateTime unlockTime = LastWatchTime;
+        TimeSpan timeleft = unlockTime - DateTime.UtcNow;
         return timeleft;
     }
 

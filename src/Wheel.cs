@@ -11,17 +11,17 @@ public class Wheel : MonoBehaviour {
 	public const int CARD_LENGTH = 180;
 	private const int WHEEL_LENGTH = 1800; // CARD_LENGTH * COUNT_OF_CARD;
 	
-	public float roll_length = (float)0.0f;
-	private float current_pos = (float)0.0f;
-	private float speed = (float)0.0f;
-	private float pre_speed = (float)0.0f;
-	private float offset_x = (float)0.0f;
-	private float relative_x = (float)0.0f;
-	private float speed_accel = (float)0.0f;
+	public float roll_length = 0.0f;
+	private float current_pos = 0.0f;
+	private float speed = 0.0f;
+	private float pre_speed = 0.0f;
+	private float offset_x = 0.0f;
+	private float relative_x = 0.0f;
+	private float speed_accel = 0.0f;
 	public GameObject  headPrefab;
 	private int slot_result = 0;
 	private bool is_re_reverse = false;
-	private int[] arr = new int[10];
+	private int[] slot_icons = new int[10];
 	private UISprite[] sprite_arr = new UISprite[10];
 	private int state = -1;
 
@@ -31,32 +31,32 @@ public class Wheel : MonoBehaviour {
 	{
 		if (sprite != null)
 		{
-			GameObject obj = sprite.gameObject;
-			obj.transform.parent = transform;
-			obj.transform.localPosition = new Vector3(-1000, -1000, 0);
-			obj.transform.rotation = Quaternion.identity;
-			obj.transform.localScale = Vector3.one;
-			obj.SetActiveRecursively(true);
+			GameObject spriteObject = sprite.gameObject;
+			spriteObject.transform.parent = transform;
+			spriteObject.transform.localPosition = new Vector3(-1000, -1000, 0);
+			spriteObject.transform.rotation = Quaternion.identity;
+			spriteObject.transform.localScale = Vector3.one;
+			spriteObject.SetActiveRecursively(true);
 		}
 	}
 
 	private UISprite AllocSprite(int index)
 	{
-		GameObject sprite = null;
+		GameObject spriteObject = null;
 		if (spritePool.Count <= 0)
 		{
-			sprite = (GameObject)UnityEngine.Object.Instantiate(headPrefab);
+			spriteObject = (GameObject)UnityEngine.Object.Instantiate(headPrefab);
 		}
 		else
 		{
-			sprite = (GameObject)spritePool[0];
+			spriteObject = (GameObject)spritePool[0];
 			spritePool.RemoveAt(0);
 		}
 
-		UISprite uit = sprite.transform.Find("head").GetComponent<UISprite>();
-		uit.spriteName = "head" + index;
-		uit.MakePixelPerfect();
-		return sprite.GetComponent<UISprite>();
+		UISprite headSprite = spriteObject.transform.Find("head").GetComponent<UISprite>();
+		headSprite.spriteName = "head" + index;
+		headSprite.MakePixelPerfect();
+		return spriteObject.GetComponent<UISprite>();
 	}
 
 	public void Awake()
@@ -69,14 +69,14 @@ public class Wheel : MonoBehaviour {
 		relative_x = CARD_LENGTH;
 		for (int i = 0; i < 10; i++)
 		{
-			arr[i] = Mathf.FloorToInt(UnityEngine.Random.value * 7.0f);
-			if (i > 0 && arr[i] == arr [i - 1])
+			slot_icons[i] = Mathf.FloorToInt(UnityEngine.Random.value * 7.0f);
+			if (i > 0 && slot_icons[i] == slot_icons [i - 1])
 			{
-				arr [i] = (arr[i] + 2) % 7;
+				slot_icons [i] = (slot_icons[i] + 2) % 7;
 			}
 
 			UISprite sprite;
-			sprite_arr[i] = sprite = AllocSprite(arr[i]);
+			sprite_arr[i] = sprite = AllocSprite(slot_icons[i]);
 			AddChild(sprite);
 		}
 		LogUtils.w("wheel awake:");
@@ -121,15 +121,15 @@ public class Wheel : MonoBehaviour {
 	{
 		current_pos = 0.0f;
 		RemoveChild(sprite_arr[1]);
-		UISprite uis;
-		sprite_arr[1] = uis = AllocSprite(slot_result);
-		AddChild(uis);
+		UISprite sprite;
+		sprite_arr[1] = sprite = AllocSprite(slot_result);
+		AddChild(sprite);
 	}
 
 	public void SetResult(int result)
 	{
 		slot_result = result;
-		roll_length = current_pos % 180 + (3 * 180);
+		roll_length = current_pos % CARD_LENGTH + (3 * CARD_LENGTH);
 	}
 	
 	public void StartRolling(float length, int result, int state_init)
@@ -171,7 +171,7 @@ public class Wheel : MonoBehaviour {
 				UISprite sprite;
 				int k = (int)(current_pos - roll_length + WHEEL_LENGTH + 2) / CARD_LENGTH;
 				k = ((k + 1) % 10 + 10) % 10;
-				arr[k] = slot_result;
+				slot_icons[k] = slot_result;
 				RemoveChild(sprite_arr[k]);
 				sprite_arr[k] = sprite = AllocSprite(slot_result);
 				AddChild(sprite);

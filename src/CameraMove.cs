@@ -316,13 +316,13 @@ public class CameraMove : MonoBehaviour {
 				
 					float simulatedValue = MathUtil.ClampScale(value, flyingEffect0Ratio, 1f, 0, 1);
 					transform.position = Vector3.Lerp(cameraPos[0], cameraPos[1], simulatedValue);
-					transform.LookAt(playerAiming.getLastAimDirection());
+					transform.LookAt(playerAiming.getLastAimPosition());
 					float simulatorValue2 = Mathf.Abs(targetTransform.position.z + 0.4f - arrowTransform.position.z) / 4;
 					Time.timeScale = gameSpeedCurve0.Evaluate(simulatorValue2);
 				}
 				else {
 					transform.position = cameraPos[0];
-					transform.LookAt(playerAiming.getLastAimDirection());
+					transform.LookAt(playerAiming.getLastAimPosition());
 					float simulatorValue2 = Mathf.Abs(transform.position.z - 0.22f - arrowTransform.position.z) / 4;
 					Time.timeScale = gameSpeedCurve0.Evaluate(simulatorValue2);
 					flyingEffect0Ratio = value;
@@ -352,12 +352,12 @@ public class CameraMove : MonoBehaviour {
 				if (value > 0.9f || (transform.position.z > targetTransform.position.z / 2f && transform.position.z + 1.4f <= arrowTransform.position.z)) {
 					float simulatedValue = MathUtil.ClampScale(value, flyingEffect0Ratio, 1f, 0, 1);
 					transform.position = Vector3.Lerp(cameraPos[0], cameraPos[1], simulatedValue);
-					transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(playerAiming.getLastAimDirection() - transform.position), 0.2f);
+					transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(playerAiming.getLastAimPosition() - transform.position), 0.2f);
 				}
 				else {
 					flyingEffect0Ratio = value;
 					transform.position = cameraPos[0];
-					transform.LookAt(playerAiming.getLastAimDirection());
+					transform.LookAt(playerAiming.getLastAimPosition());
 				}
 			}
 			else if (stateSlow == 1) {

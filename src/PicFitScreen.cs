@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class PicFitScreen : MonoBehaviour
 {
-    public static bool flag = false;
+    public static bool isGlobalDefineInited = false;
     // Use this for initialization
     void Start()
     {
-        if (!flag)
+        if (!isGlobalDefineInited)
             GlobalDefine.init();
-        flag = true;
+        isGlobalDefineInited = true;
         float _x = guiTexture.pixelInset.x * GlobalDefine.screenScale.x;
         float _y = guiTexture.pixelInset.y * GlobalDefine.screenScale.y;
         float _w = guiTexture.pixelInset.width * GlobalDefine.screenScale.x;

@@ -425,7 +425,7 @@ public class PlayerAiming : MonoBehaviour {
         aimTargetSpeed = Var.bowAimSpeedRatio[equipBowIndex] * 10f;
     }
 
-    public void DestroyAndDestoryArrows()
+    public void DestroyArrows()
     {
         foreach (var a in arrows)
         {
@@ -461,7 +461,7 @@ public class PlayerAiming : MonoBehaviour {
         return startArrowPosition;
     }
 
-    public Vector3 getLastAimDirection()
+    public Vector3 getLastAimPosition()
     {
         return lastAimPosition;
     }
@@ -570,7 +570,7 @@ public class PlayerAiming : MonoBehaviour {
         timerVsOnlineTotal = 0f;
         textConnectionIsSlow.SetActiveRecursively(false);
         Reset();
-        DestroyAndDestoryArrows();
+        DestroyArrows();
         if (GameVar.gameMode == GameMode.VsOnline)
         {
             TIME_TOTAL = Var.TIME_VS_ONLINE;

@@ -133,7 +133,7 @@ public class MenuScene : MonoBehaviour, OnButtonClickListener
 			{
 				GameHelper.setNguiWidth(nguiWidthTexture.width, nguiWidthTexture.height);
 			}
-			if ((bool)soundManager)
+			if (soundManager)
 			{
 				soundManager.PlaySound(SoundIds.SOUND_BUTTON);
 			}
